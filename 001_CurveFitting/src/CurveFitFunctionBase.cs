@@ -185,7 +185,7 @@ namespace CurveFitting
                 {
                     // ItemChanged means a point was replaced in place, possibly with a new X.
                     // Re-inserting it restores the X order before the refit.
-                    ChangePoint(e.OldIndex, _points[e.OldIndex]);
+                    ChangePoint(e.NewIndex, _points[e.NewIndex]);
                     UpdateFunctionCoefficients();
                 }
                 else

@@ -81,8 +81,8 @@ namespace CurveFitting
         /// </summary>
         public override void UpdateFunctionCoefficients()
         {
-            // With no points, the previous coefficients are kept.
-            if (Points.Count > 0)
+            // The two-term fit needs two points. With fewer, the previous coefficients are kept.
+            if (Points.Count > 1)
             {
                 // Least-squares fit over the basis functions 1 and ln(x). An x of zero gives
                 // -infinity and a negative x gives NaN, so X values must be positive.
