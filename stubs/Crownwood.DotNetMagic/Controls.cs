@@ -1,0 +1,91 @@
+// Stand-in: the tabbed-pages control of the Crownwood DotNetMagic library (not served), on a WinForms TabControl.
+using System.Collections.ObjectModel;
+using System.Windows.Forms;
+
+namespace Crownwood.DotNetMagic.Controls
+{
+	public class TabbedGroups : UserControl
+	{
+		public TabbedGroups()
+		{
+			ActiveLeaf = new TabGroupLeaf();
+			Controls.Add(ActiveLeaf.TabControl);
+		}
+
+		public TabGroupLeaf ActiveLeaf { get; }
+	}
+
+	public class TabGroupLeaf
+	{
+		internal readonly TabControl TabControl = new TabControl { Dock = DockStyle.Fill };
+
+		public TabGroupLeaf()
+		{
+			TabPages = new TabPageCollection(TabControl);
+		}
+
+		public TabPageCollection TabPages { get; }
+	}
+
+	public class TabPageCollection : Collection<TabPage>
+	{
+		private readonly TabControl _tabControl;
+
+		internal TabPageCollection(TabControl tabControl)
+		{
+			_tabControl = tabControl;
+		}
+
+		protected override void InsertItem(int index, TabPage item)
+		{
+			base.InsertItem(index, item);
+			_tabControl.TabPages.Insert(index, item);
+		}
+
+		protected override void SetItem(int index, TabPage item)
+		{
+			RemoveItem(index);
+			InsertItem(index, item);
+		}
+
+		protected override void RemoveItem(int index)
+		{
+			_tabControl.TabPages.Remove(this[index]);
+			base.RemoveItem(index);
+		}
+
+		protected override void ClearItems()
+		{
+			_tabControl.TabPages.Clear();
+			base.ClearItems();
+		}
+	}
+
+	public class TabPage : System.Windows.Forms.TabPage
+	{
+		public TabPage(string title, Control control) : base(title)
+		{
+			Control = control;
+			control.Dock = DockStyle.Fill;
+			Controls.Add(control);
+		}
+
+		public string Title
+		{
+			get => Text;
+			set => Text = value;
+		}
+
+		public Control Control { get; }
+
+		public bool Selected
+		{
+			get => Parent is TabControl tc && tc.SelectedTab == this;
+			set
+			{
+				if (value && Parent is TabControl tc)
+					tc.SelectedTab = this;
+			}
+		}
+	}
+}
