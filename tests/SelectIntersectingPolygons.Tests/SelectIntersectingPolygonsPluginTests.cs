@@ -20,7 +20,7 @@ public class SelectIntersectingPolygonsPluginTests : IDisposable
 
     private readonly string _dir = Path.Combine(Path.GetTempPath(), "sip-" + Guid.NewGuid().ToString("N"));
     private readonly AppManager _app = new AppManager();
-    private MapPolygonLayer _layer;
+    private readonly MapPolygonLayer _layer;
 
     public SelectIntersectingPolygonsPluginTests()
     {
