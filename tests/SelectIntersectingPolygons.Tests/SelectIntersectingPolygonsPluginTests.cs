@@ -118,7 +118,8 @@ public class SelectIntersectingPolygonsPluginTests : IDisposable
         });
         thread.SetApartmentState(ApartmentState.STA);
         thread.Start();
-        thread.Join();
+        if (!thread.Join(TimeSpan.FromMinutes(2)))
+            throw new TimeoutException("the plug-in's dialog was not answered");
         if (error != null)
             throw new Exception("click failed", error);
         return user;
@@ -150,9 +151,11 @@ public class SelectIntersectingPolygonsPluginTests : IDisposable
             foreach (var form in Application.OpenForms.Cast<Form>().Where(f => f.Visible).ToList())
             {
                 var buttons = form.Controls.OfType<Button>().ToList();
-                if (buttons.Any(b => b.Text == "Open") && !DialogsSeen.Contains(form.Text))
+                if (buttons.Any(b => b.Text == "Open"))
                 {
-                    DialogsSeen.Add(form.Text);
+                    // Answered again on later ticks while the dialog stays open.
+                    if (!DialogsSeen.Contains(form.Text))
+                        DialogsSeen.Add(form.Text);
                     form.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = _file;
                     buttons.Single(b => b.Text == "Open").PerformClick();
                 }
