@@ -35,7 +35,7 @@ namespace GalrivikTileSources
                 }
                 return true;
             }
-            catch (Exception)
+            catch (System.Exception)
             {
                 return false;
             }
@@ -100,6 +100,8 @@ namespace GalrivikTileSources
 
         public string Name => "Empty";
 
+        public BruTile.Attribution Attribution => new BruTile.Attribution();
+
         public string Message { get; set; }
     }
 
@@ -146,7 +148,7 @@ namespace GalrivikTileSources
                 // overlay can sit above a base map.
                 schema.Transparent = true;
                 var request = new WmscRequest(schema.OnlineResource, schema, layerNames, schema.StyleNames, schema.CustomParameters, schema.Version.VersionString);
-                var provider = new HttpTileProvider(request, null, null);
+                var provider = new HttpTileSource(schema, request);
                 // Legend images are fetched only on request, after the request object exists. One
                 // failing legend makes GetImages return null, so Images may be null even when
                 // legends exist.
@@ -154,7 +156,7 @@ namespace GalrivikTileSources
                     schema.Images = GetImages(schema);
 
 
-                return new TileSource(provider, schema);
+                return provider;
             }
             return new EmptyTileSource(schema);
 
@@ -177,7 +179,7 @@ namespace GalrivikTileSources
 
                     try
                     {
-                        var bytes = RequestHelper.FetchImage(new Uri(url));
+                        var bytes = new System.Net.Http.HttpClient().GetByteArrayAsync(new Uri(url)).Result;
                         if (bytes != null)
                         {
                             using (var memoryStream = new MemoryStream(bytes))
@@ -218,7 +220,7 @@ namespace GalrivikTileSources
             using (var response = request.GetResponseAsync().Result)
             using (var stream = response.GetResponseStream())
             {
-                var sources = WmtsParser.Parse(stream);
+                IEnumerable<ITileSource> sources = WmtsCapabilitiesParser.Parse(stream);
                 if (sources != null)
                 {
                     var tileSources = sources as ITileSource[] ?? sources.ToArray();
@@ -309,7 +311,7 @@ namespace GalrivikTileSources
     public class NaturvardsVerketTileSourceFactory : GalrivikTileSourceFactory
     {
         public static string NV_Natura2000_GetCapabilties_Url = "http://gis-services.metria.se/arcgis/rest/services/nv/InspireNV_N2K/MapServer/exts/InspireView/service?SERVICE=WMS&REQUEST=GETCAPABILITIES";
-        public static string NV_Vatmark_GetCapabilties_Url = "http://nvpub.vic-metria.nu/arcgis/services/Vatmarksinventering/MapServer/WmsServer?version=1.3.0%26service=WMS&REQUEST=GETCAPABILITIES";
+        public static string NV_Vatmark_GetCapabilties_Url = "http://nvpub.vic-metria.nu/arcgis/services/Vatmarksinventering/MapServer/WmsServer?version=1.3.0&service=WMS&REQUEST=GETCAPABILITIES";
         public static string NV_ProtectedSites_GetCapabilties_Url = "http://gis-services.metria.se/arcgis/rest/services/nv/InspireNV_protectedSitesIC/MapServer/exts/InspireView/service?service=WMS&REQUEST=GETCAPABILITIES";
         public static string NV_ForbudMarkavvattning_GetCapabilties_Url = "http://gis-services.metria.se/arcgis/rest/services/nv/InspireNV_AM/MapServer/exts/InspireView/service?service=WMS&REQUEST=GETCAPABILITIES";
         public static ITileSource CreateNatura2000TileSource(string authorityCode = DefaultAuthorityCode)
