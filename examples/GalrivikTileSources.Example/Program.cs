@@ -13,10 +13,11 @@ if (args.Length == 0)
     return 1;
 }
 var url = args[0];
-Console.WriteLine("VerifyConnection: " + GalrivikTileSourceFactory.VerifyConnection(url));
+var ok = GalrivikTileSourceFactory.VerifyConnection(url);
+Console.WriteLine("VerifyConnection: " + ok);
 var upper = url.ToUpper();
-if (upper.Contains("SERVICE=WMTS") || !upper.Contains("SERVICE=WMS"))
-    return 0;
+if (!ok || upper.Contains("SERVICE=WMTS") || !upper.Contains("SERVICE=WMS"))
+    return ok ? 0 : 1;
 
 IEnumerable<string> Named(Layer layer) =>
     (string.IsNullOrEmpty(layer.Name) ? new string[0] : new[] { layer.Name }).Concat(layer.ChildLayers.SelectMany(Named));
