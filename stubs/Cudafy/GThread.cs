@@ -7,19 +7,27 @@ namespace Cudafy
     /// <summary>One GPU thread of a launch; shared memory and the barrier belong to its block.</summary>
     public class GThread
     {
-        private readonly BlockState _block;
+        private BlockState _block;
 
-        internal GThread(dim3 threadIdx, dim3 blockIdx, dim3 blockDim, dim3 gridDim, BlockState block)
+        internal GThread(dim3 threadIdx, dim3 blockDim, dim3 gridDim)
         {
             this.threadIdx = threadIdx;
-            this.blockIdx = blockIdx;
             this.blockDim = blockDim;
             this.gridDim = gridDim;
-            _block = block;
+        }
+
+        /// <summary>The block this thread runs in now; a CPU thread runs one GPU thread in several blocks.</summary>
+        internal BlockState Block
+        {
+            set
+            {
+                _block = value;
+                blockIdx = value.BlockIdx;
+            }
         }
 
         public dim3 threadIdx { get; }
-        public dim3 blockIdx { get; }
+        public dim3 blockIdx { get; private set; }
         public dim3 blockDim { get; }
         public dim3 gridDim { get; }
 
@@ -37,22 +45,33 @@ namespace Cudafy
         /// <summary>Waits until every thread of the block has arrived.</summary>
         public void SyncThreads()
         {
-            Barrier barrier;
-            lock (_block)
-                barrier = _block.Barrier ?? (_block.Barrier = new Barrier(_block.Threads));
-            barrier.SignalAndWait(_block.Cancel);
+            int generation = Volatile.Read(ref _block.Generation);
+            if (Interlocked.Increment(ref _block.Arrived) == _block.Threads)
+            {
+                _block.Arrived = 0;
+                Interlocked.Increment(ref _block.Generation);
+                return;
+            }
+            while (generation == Volatile.Read(ref _block.Generation))
+            {
+                _block.Cancel.ThrowIfCancellationRequested();
+                Thread.Yield();
+            }
         }
     }
 
     internal class BlockState
     {
         public readonly Dictionary<string, object> Shared = new Dictionary<string, object>();
+        public readonly dim3 BlockIdx;
         public readonly int Threads;
         public readonly CancellationToken Cancel;
-        public Barrier Barrier;
+        public int Arrived;
+        public int Generation;
 
-        public BlockState(int threads, CancellationToken cancel)
+        public BlockState(dim3 blockIdx, int threads, CancellationToken cancel)
         {
+            BlockIdx = blockIdx;
             Threads = threads;
             Cancel = cancel;
         }

@@ -122,7 +122,7 @@ namespace Cudafy.Host
             T1 t1, T2 t2, T3 t3, T4 t4, T5 t5, T6 t6)
         {
             CheckArguments(t1, t2, t3, t4, t5, t6);
-            KernelRunner.Run(gridSize, blockSize, thread => kernel(thread, t1, t2, t3, t4, t5, t6));
+            KernelRunner.Run(gridSize, blockSize, () => thread => kernel(thread, t1, t2, t3, t4, t5, t6));
         }
 
         /// <summary>Runs the [Cudafy] method of that name from the loaded modules.</summary>
@@ -136,19 +136,22 @@ namespace Cudafy.Host
             if (kernel == null)
                 throw new CudafyHostException("No kernel " + methodName + " in the loaded modules.");
             CheckArguments(arguments);
-            KernelRunner.Run(gridSize, blockSize, thread =>
+            KernelRunner.Run(gridSize, blockSize, () =>
             {
                 var all = new object[arguments.Length + 1];
-                all[0] = thread;
                 arguments.CopyTo(all, 1);
-                try
+                return thread =>
                 {
-                    kernel.Invoke(null, all);
-                }
-                catch (TargetInvocationException e)
-                {
-                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
+                    all[0] = thread;
+                    try
+                    {
+                        kernel.Invoke(null, all);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                    }
+                };
             });
         }
 

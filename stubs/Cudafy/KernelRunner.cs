@@ -12,7 +12,8 @@ namespace Cudafy
     {
         private const int MaxOsThreads = 4096;
 
-        public static void Run(dim3 grid, dim3 block, Action<GThread> kernel)
+        /// <summary>newKernel gives each CPU thread its own kernel call, so calls need not allocate.</summary>
+        public static void Run(dim3 grid, dim3 block, Func<Action<GThread>> newKernel)
         {
             int blocks = grid.x * grid.y * grid.z;
             int threads = block.x * block.y * block.z;
@@ -22,7 +23,7 @@ namespace Cudafy
             var cancel = new CancellationTokenSource();
             var states = new BlockState[blocks];
             for (int b = 0; b < blocks; b++)
-                states[b] = new BlockState(threads, cancel.Token);
+                states[b] = new BlockState(Index(b, grid), threads, cancel.Token);
             Exception error = null;
             var running = new List<Thread>();
             for (int w = 0; w < workers; w++)
@@ -34,9 +35,13 @@ namespace Cudafy
                     {
                         try
                         {
-                            dim3 threadIdx = Index(thread, block);
+                            var gThread = new GThread(Index(thread, block), block, grid);
+                            Action<GThread> kernel = newKernel();
                             for (int b = worker; b < blocks && !cancel.IsCancellationRequested; b += workers)
-                                kernel(new GThread(threadIdx, Index(b, grid), block, grid, states[b]));
+                            {
+                                gThread.Block = states[b];
+                                kernel(gThread);
+                            }
                         }
                         catch (OperationCanceledException) when (cancel.IsCancellationRequested)
                         {
