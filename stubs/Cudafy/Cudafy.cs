@@ -7,13 +7,11 @@ using System.Linq;
 namespace Cudafy
 {
     /// <summary>Marks a kernel, a device function or a struct used on the device.</summary>
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Struct | AttributeTargets.Class | AttributeTargets.Field)]
     public class CudafyAttribute : Attribute
     {
     }
 
     /// <summary>Marks a member that stays on the host.</summary>
-    [AttributeUsage(AttributeTargets.Method | AttributeTargets.Field | AttributeTargets.Property)]
     public class CudafyIgnoreAttribute : Attribute
     {
     }

@@ -3,7 +3,6 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.CompilerServices;
-using Cudafy;
 
 namespace Cudafy.Translator
 {
