@@ -39,15 +39,9 @@ namespace CudafyTsp.Tests
             gpu.Synchronize();
             gpu.CopyFromDevice(answer, hostAnswer);
 
-            float distance = float.MaxValue;
-            long permutation = 0;
-            for (int block = 0; block < blocks; block++)
-            for (int thread = 0; thread < threads; thread++)
-                if (hostAnswer[block, thread, 0] < distance)
-                {
-                    distance = (float)hostAnswer[block, thread, 0];
-                    permutation = (long)hostAnswer[block, thread, 1];
-                }
+            int winner = Enumerable.Range(0, blocks * threads).OrderBy(i => hostAnswer[i / threads, i % threads, 0]).First();
+            var distance = (float)hostAnswer[winner / threads, winner % threads, 0];
+            var permutation = (long)hostAnswer[winner / threads, winner % threads, 1];
 
             Assert.Equal(best, distance);
             Assert.Equal(best, Tsp.FindPathDistance(permutations, permutation, cities, Latitudes, Longitudes, new long[1, cities], 0));
