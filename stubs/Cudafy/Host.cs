@@ -74,9 +74,7 @@ namespace Cudafy.Host
             DeviceId = deviceId;
         }
 
-        public int DeviceId { get; }
-
-        public bool IsLocked { get; private set; }
+        protected int DeviceId { get; }
 
         public abstract GPGPUProperties GetDeviceProperties(bool useAdvanced = true);
 
@@ -88,14 +86,16 @@ namespace Cudafy.Host
 
         public void DisableMultithreading() => _multithreading = false;
 
+        /// <summary>The CPU device has no context to hold; Lock only asks for multithreading to be on.</summary>
         public void Lock()
         {
             if (!_multithreading)
                 throw new CudafyHostException("Multithreading is not enabled.");
-            IsLocked = true;
         }
 
-        public void Unlock() => IsLocked = false;
+        public void Unlock()
+        {
+        }
 
         /// <summary>Launches run to the end before they return, so there is nothing to wait for.</summary>
         public void Synchronize()

@@ -1,6 +1,6 @@
 // Stand-in for CUDAfy.NET (kernel launch): runs a grid on the CPU. Blocks are dealt out to one
 // worker per core; each worker has one OS thread per GPU thread of a block, and those threads walk
-// the worker's blocks together, so SyncThreads is a real barrier and blocks run in parallel.
+// the worker's blocks in the same order, so SyncThreads is a real barrier and blocks run in parallel.
 using System;
 using System.Collections.Generic;
 using System.Runtime.ExceptionServices;
