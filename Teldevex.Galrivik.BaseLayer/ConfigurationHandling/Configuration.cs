@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Teldevex.Galrivik.BaseLayer.ConfigurationHandling
+{
+	/// <summary>
+	/// The user's settings: key=value lines in Teldevex/Galrivik.config in the application data
+	/// folder.
+	/// </summary>
+	public class Configuration
+	{
+		private readonly Dictionary<string, string> _values = new Dictionary<string, string>();
+
+		public static Configuration Instance { get; } = new Configuration(Path.Combine(
+			Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Teldevex", "Galrivik.config"));
+
+		public Configuration(string filePath)
+		{
+			FilePath = filePath;
+			if (File.Exists(filePath))
+				foreach (var line in File.ReadAllLines(filePath))
+				{
+					int i = line.IndexOf('=');
+					if (i > 0)
+						_values[line.Substring(0, i)] = line.Substring(i + 1);
+				}
+		}
+
+		public string FilePath { get; }
+
+		/// <summary>
+		/// The value of the key, or null.
+		/// </summary>
+		public string this[string key]
+		{
+			get => _values.TryGetValue(key, out var value) ? value : null;
+			set => _values[key] = value;
+		}
+
+		public void Save()
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
+			File.WriteAllLines(FilePath, _values.Select(kv => kv.Key + "=" + kv.Value));
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Teldevex.Galrivik.BaseLayer.ProgressHandling
+{
+	/// <summary>
+	/// Reports what a long task is doing; percent runs from 0 to 100.
+	/// </summary>
+	public delegate void UpdateStatus(string message, int percent);
+}

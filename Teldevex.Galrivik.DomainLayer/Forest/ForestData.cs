@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using Teldevex.Galrivik.DomainLayer.CommonForestModels;
+
+namespace Teldevex.Galrivik.DomainLayer.Forest
+{
+	/// <summary>
+	/// A project's forest (its "target"): treatment units with their trees, and the areas that
+	/// group them. ForestFileReader makes it from a forest file.
+	/// </summary>
+	public class ForestData
+	{
+		public List<TreatmentUnit> TreatmentUnits { get; set; } = new List<TreatmentUnit>();
+		public List<Area> Areas { get; set; } = new List<Area>();
+
+		/// <summary>
+		/// The tables (record kinds) the forest file held.
+		/// </summary>
+		public List<string> Tables { get; set; } = new List<string>();
+
+		public bool IsValid => TreatmentUnits.Count > 0;
+	}
+
+	public class Area
+	{
+		[XmlAttribute] public Guid Id { get; set; } = Guid.NewGuid();
+		[XmlAttribute] public string Name { get; set; }
+		[XmlArrayItem("Unit")] public List<string> TreatmentUnitIds { get; set; } = new List<string>();
+	}
+
+	public class TreatmentUnit
+	{
+		[XmlAttribute] public string Id { get; set; }
+		[XmlAttribute] public double Hectares { get; set; }
+		public List<Tree> Trees { get; set; } = new List<Tree>();
+	}
+
+	/// <summary>
+	/// A tree class of a treatment unit: Stems trees per hectare of that species and size.
+	/// </summary>
+	public class Tree
+	{
+		[XmlAttribute] public SpeciesGroupCode Species { get; set; }
+		[XmlAttribute] public double Stems { get; set; }
+		[XmlAttribute] public double Diameter { get; set; }
+		[XmlAttribute] public double Height { get; set; }
+		[XmlAttribute] public int Age { get; set; }
+	}
+}

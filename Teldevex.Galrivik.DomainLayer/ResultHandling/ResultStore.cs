@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Xml.Serialization;
+using Teldevex.Galrivik.BaseLayer.Projects;
+using Teldevex.Galrivik.DomainLayer.RegionalFramework;
+
+namespace Teldevex.Galrivik.DomainLayer.ResultHandling
+{
+	public enum ResultType
+	{
+		tResultSimulation
+	}
+
+	/// <summary>
+	/// A project's results: its simulations, and the result tables it holds.
+	/// </summary>
+	public class ResultStore
+	{
+		public List<string> Tables { get; set; } = new List<string>();
+		public List<Simulation> Simulations { get; set; } = new List<Simulation>();
+	}
+
+	public class Simulation
+	{
+		[XmlAttribute] public Guid SimulationGuid { get; set; } = Guid.NewGuid();
+		[XmlAttribute] public string Name { get; set; }
+		[XmlAttribute] public ResultType ResultType { get; set; }
+		public List<PeriodResult> Results { get; set; } = new List<PeriodResult>();
+	}
+
+	/// <summary>
+	/// A treatment unit's figures at the end of a period (per hectare).
+	/// </summary>
+	public class PeriodResult
+	{
+		[XmlAttribute] public string TreatmentUnitId { get; set; }
+		[XmlAttribute] public int Period { get; set; }
+		[XmlAttribute] public double Volume { get; set; }
+	}
+
+	public class ResultConfiguration
+	{
+		public SimulationManager SimulationManager { get; private set; }
+
+		/// <summary>
+		/// Null for a project without a result store; SimulationManager is set once the store
+		/// holds a simulation.
+		/// </summary>
+		public static ResultConfiguration GetResultConfiguration(IProject project)
+		{
+			var store = project?.GetItem<ResultStore>();
+			return store == null ? null : new ResultConfiguration { SimulationManager = store.Simulations.Count > 0 ? new SimulationManager() : null };
+		}
+	}
+}
