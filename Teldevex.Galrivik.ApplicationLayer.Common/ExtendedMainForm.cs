@@ -153,7 +153,11 @@ namespace Teldevex.Galrivik.ApplicationLayer.Common
 
 			var pages = TabbedGroups.ActiveLeaf.TabPages;
 			while (pages.Count > 1)
-				pages.RemoveAt(pages.Count - 1);
+			{
+				var page = pages[pages.Count - 1];
+				pages.Remove(page);
+				page.Dispose();
+			}
 			pages[0].Selected = true;
 			Text = Project == null ? _title : $"{Project.Name} - {_title}";
 			RefreshProjectArea?.Invoke(null, EventArgs.Empty);

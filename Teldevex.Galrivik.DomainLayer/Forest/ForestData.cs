@@ -41,7 +41,7 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 	/// </summary>
 	public class Tree
 	{
-		[XmlAttribute] public SpeciesGroupCode Species { get; set; }
+		[XmlAttribute] public SpeciesGroupCode SpeciesGroup { get; set; }
 		[XmlAttribute] public double Stems { get; set; }
 		[XmlAttribute] public double Diameter { get; set; }
 		[XmlAttribute] public double Height { get; set; }

@@ -57,7 +57,7 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 						throw error(lineNo, $"unknown species '{f[1]}'");
 					unit.Trees.Add(new Tree
 					{
-						Species = species,
+						SpeciesGroup = species,
 						Stems = number(f[2], lineNo),
 						Diameter = number(f[3], lineNo),
 						Height = number(f[4], lineNo),

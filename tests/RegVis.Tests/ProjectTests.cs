@@ -193,7 +193,7 @@ namespace RegVis.Tests
 			Assert.Equal(new[] { "U1", "U2", "U3" }, forest.TreatmentUnits.Select(u => u.Id));
 			var tree = forest.TreatmentUnits[0].Trees[1];
 			Assert.Equal((Teldevex.Galrivik.DomainLayer.CommonForestModels.SpeciesGroupCode.Birch, 120, 14, 13.5, 40),
-				(tree.Species, tree.Stems, tree.Diameter, tree.Height, tree.Age));
+				(tree.SpeciesGroup, tree.Stems, tree.Diameter, tree.Height, tree.Age));
 			Assert.Equal(new[] { "U2" }, forest.Areas.Single(a => a.Name == "South").TreatmentUnitIds);
 			Assert.Equal(2, opened.GetItem<AnalysisArea>().GetTreatmentUnitCount(1000));
 		}
