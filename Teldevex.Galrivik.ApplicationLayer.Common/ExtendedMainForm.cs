@@ -174,7 +174,11 @@ namespace Teldevex.Galrivik.ApplicationLayer.Common
 		/// </summary>
 		protected virtual IEnumerable<IProjectStart> GetProjectStarts() => new IProjectStart[] { new BlankProjectStart() };
 
-		protected void onNewBufferZoneResults(object sender, EventArgs e) => updateProjectStatus();
+		protected void onNewBufferZoneResults(object sender, EventArgs e)
+		{
+			updateStatus("New buffer zone results", 100);
+			updateProjectStatus();
+		}
 
 		public void ExecuteCommand(ICommand command)
 		{

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Teldevex.Galrivik.BaseLayer.Projects;
 using Teldevex.Galrivik.BaseLayer.Services;
 using Teldevex.Galrivik.DomainLayer.Forest;
@@ -17,6 +19,24 @@ namespace Teldevex.Galrivik.DomainLayer.RegionalFramework
 			Project = project;
 			AnalysisArea = project == null ? null : AnalysisArea.Of(project);
 		}
+
+		/// <summary>
+		/// The analysis area's treatment units, as grown to the start year when they have been.
+		/// </summary>
+		public IEnumerable<TreatmentUnit> TreatmentUnits
+		{
+			get
+			{
+				var grown = Project?.GetItem<StartYearSimulation>();
+				return (AnalysisArea?.TreatmentUnits ?? Enumerable.Empty<TreatmentUnit>())
+					.Select(u => grown?.TreatmentUnits.FirstOrDefault(g => g.Id == u.Id) ?? u);
+			}
+		}
+
+		/// <summary>
+		/// The year TreatmentUnits describe.
+		/// </summary>
+		public int Year => Project?.GetItem<StartYearSimulation>()?.Year ?? RegionalSettings.Of(Project).InventoryYear;
 
 		public void Activate()
 		{

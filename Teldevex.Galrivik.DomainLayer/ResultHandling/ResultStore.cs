@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using Teldevex.Galrivik.BaseLayer.Projects;
+using Teldevex.Galrivik.DomainLayer.CommonForestModels;
 using Teldevex.Galrivik.DomainLayer.RegionalFramework;
 
 namespace Teldevex.Galrivik.DomainLayer.ResultHandling
@@ -25,17 +26,21 @@ namespace Teldevex.Galrivik.DomainLayer.ResultHandling
 		[XmlAttribute] public Guid SimulationGuid { get; set; } = Guid.NewGuid();
 		[XmlAttribute] public string Name { get; set; }
 		[XmlAttribute] public ResultType ResultType { get; set; }
+		[XmlAttribute] public int StartYear { get; set; }
+		[XmlAttribute] public int PeriodLength { get; set; }
 		public List<PeriodResult> Results { get; set; } = new List<PeriodResult>();
 	}
 
 	/// <summary>
-	/// A treatment unit's figures at the end of a period (per hectare).
+	/// A treatment unit's figures of a species group at the end of a period (per hectare); period 0 is the start.
 	/// </summary>
 	public class PeriodResult
 	{
 		[XmlAttribute] public string TreatmentUnitId { get; set; }
 		[XmlAttribute] public int Period { get; set; }
+		[XmlAttribute] public SpeciesGroupCode SpeciesGroup { get; set; }
 		[XmlAttribute] public double Volume { get; set; }
+		[XmlAttribute] public double Harvest { get; set; }
 	}
 
 	public class ResultConfiguration

@@ -18,10 +18,28 @@ namespace Teldevex.Galrivik.DomainLayer.ProjectHandling.UI
 		}
 
 		private readonly TreeView _tree = new TreeView { Dock = DockStyle.Fill };
+		private bool _refreshing;
 
 		public ProjectAreaControl()
 		{
 			Controls.Add(_tree);
+			_tree.AfterCheck += afterCheck;
+		}
+
+		public TreeView Tree => _tree;
+
+		// A checked area (or one of its units) is in the analysis area.
+		private void afterCheck(object sender, TreeViewEventArgs e)
+		{
+			var project = Service<IProjectService>.Get().ActiveProject as Project;
+			var area = e.Node.Tag as Area ?? e.Node.Parent?.Tag as Area;
+			if (_refreshing || project == null || area == null)
+				return;
+			var analysisArea = AnalysisArea.Of(project);
+			analysisArea.SelectedAreas.Remove(area.Id);
+			if (e.Node.Checked)
+				analysisArea.SelectedAreas.Add(area.Id);
+			project.NotifyChanged(analysisArea, nameof(AnalysisArea.SelectedAreas));
 		}
 
 		public SelectionTypes SelectionType { get; set; }
@@ -34,6 +52,7 @@ namespace Teldevex.Galrivik.DomainLayer.ProjectHandling.UI
 
 		public void RefreshNodes(bool expand)
 		{
+			_refreshing = true;
 			_tree.BeginUpdate();
 			_tree.Nodes.Clear();
 			var project = Service<IProjectService>.Get().ActiveProject;
@@ -47,12 +66,17 @@ namespace Teldevex.Galrivik.DomainLayer.ProjectHandling.UI
 					node.Tag = area;
 					node.Checked = selected.Contains(area.Id);
 					foreach (var id in area.TreatmentUnitIds)
-						node.Nodes.Add(id, id).Tag = forest.TreatmentUnits.First(u => u.Id == id);
+					{
+						var unit = node.Nodes.Add(id, id);
+						unit.Tag = forest.TreatmentUnits.First(u => u.Id == id);
+						unit.Checked = node.Checked;
+					}
 				}
 			}
 			if (expand)
 				_tree.ExpandAll();
 			_tree.EndUpdate();
+			_refreshing = false;
 		}
 
 		/// <summary>
