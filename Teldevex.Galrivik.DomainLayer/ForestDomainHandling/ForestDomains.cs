@@ -79,14 +79,18 @@ namespace Teldevex.Galrivik.DomainLayer.ForestDomainHandling.UI
 	/// </summary>
 	public class CategoryAssignmentOverviewDialog : GridDialog
 	{
+		private readonly List<ControlCategoryConfiguration> _configurations;
+
 		public CategoryAssignmentOverviewDialog(ForestDomainTemplate template) : base("Control category assignment: " + template.Name)
 		{
+			_configurations = new[] { new ControlCategoryConfiguration { Guid = Guid.Empty, Name = "(none)" } }.Concat(template.Configurations).ToList();
 			Grid.Columns.Add(new DataGridViewTextBoxColumn { HeaderText = "Forest domain", ReadOnly = true });
 			Grid.Columns.Add(new DataGridViewComboBoxColumn { HeaderText = "Assignment method", DataSource = Enum.GetValues(typeof(CategoryAssignmentMethodType)), ValueType = typeof(CategoryAssignmentMethodType) });
-			var configurations = new[] { new ControlCategoryConfiguration { Guid = Guid.Empty, Name = "(none)" } }.Concat(template.Configurations).ToList();
-			Grid.Columns.Add(new DataGridViewComboBoxColumn { HeaderText = "Configuration", DataSource = configurations, DisplayMember = "Name", ValueMember = "Guid", ValueType = typeof(Guid) });
+			var configuration = new DataGridViewComboBoxColumn { HeaderText = "Configuration" };
+			configuration.Items.AddRange(_configurations.Select(c => c.Name).ToArray());
+			Grid.Columns.Add(configuration);
 			foreach (var domain in template.ForestDomains)
-				Grid.Rows.Add(domain.Name, domain.CategoryAssignmentMethod, domain.ControlCategoryConfigurationGuid);
+				Grid.Rows.Add(domain.Name, domain.CategoryAssignmentMethod, (_configurations.FirstOrDefault(c => c.Guid == domain.ControlCategoryConfigurationGuid) ?? _configurations[0]).Name);
 		}
 
 		public IList<Tuple<string, CategoryAssignmentMethodType, Guid>> DomainData { get; } = new List<Tuple<string, CategoryAssignmentMethodType, Guid>>();
@@ -97,7 +101,7 @@ namespace Teldevex.Galrivik.DomainLayer.ForestDomainHandling.UI
 			foreach (DataGridViewRow row in Grid.Rows)
 			{
 				var method = (CategoryAssignmentMethodType)row.Cells[1].Value;
-				var guid = (Guid)row.Cells[2].Value;
+				var guid = _configurations.First(c => c.Name == (string)row.Cells[2].Value).Guid;
 				if (method == CategoryAssignmentMethodType.Configuration && guid == Guid.Empty)
 				{
 					error = $"Choose a configuration for {row.Cells[0].Value}.";

@@ -179,11 +179,12 @@ namespace Teldevex.Galrivik.DomainLayer.ReportHandling.UI
 		public ReportContainerControl(bool showResults)
 		{
 			ShowResults = showResults;
-			var split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Horizontal, SplitterDistance = 160 };
-			split.Panel1.Controls.Add(_grid);
-			split.Panel2.Controls.Add(_graph);
+			_grid.Dock = DockStyle.Top;
+			_grid.Height = 200;
 			_simulations.SelectedIndexChanged += (s, e) => show(_simulations.SelectedItem as Simulation);
-			Controls.Add(split);
+			Controls.Add(_graph);
+			Controls.Add(new Splitter { Dock = DockStyle.Top });
+			Controls.Add(_grid);
 			Controls.Add(_simulations);
 		}
 
