@@ -37,7 +37,7 @@ namespace RegVis.Tests
 		}
 
 		// The service setup of Program.Main.
-		private static ProjectService startServices()
+		internal static ProjectService startServices()
 		{
 			ServiceManager.Instance.LoadServices();
 			ServiceManager.Instance.GetService<IForestService>().IncludeInNewProjects = true;
@@ -48,7 +48,7 @@ namespace RegVis.Tests
 			return Service<ProjectService>.Get();
 		}
 
-		private static MainForm showForm()
+		internal static MainForm showForm()
 		{
 			var form = new MainForm();
 			form.Show();
@@ -56,10 +56,10 @@ namespace RegVis.Tests
 			return form;
 		}
 
-		private static T find<T>(Control parent) where T : Control =>
+		internal static T find<T>(Control parent) where T : Control =>
 			parent.Controls.OfType<T>().FirstOrDefault() ?? parent.Controls.Cast<Control>().Select(find<T>).FirstOrDefault(c => c != null);
 
-		private static ToolStripItem item(ToolStripItemCollection items, string name) =>
+		internal static ToolStripItem item(ToolStripItemCollection items, string name) =>
 			items.Cast<ToolStripItem>().FirstOrDefault(i => i.Name == name)
 				?? items.OfType<ToolStripMenuItem>().Select(i => item(i.DropDownItems, name)).FirstOrDefault(i => i != null);
 
