@@ -24,14 +24,8 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 		{
 			var forest = new ForestData();
 			TreatmentUnit unit = null;
-			int lineNo = 0;
-			for (string line; (line = reader.ReadLine()) != null;)
+			foreach (var (lineNo, f) in TableFileReader.Lines(reader))
 			{
-				lineNo++;
-				line = line.Trim();
-				if (line.Length == 0 || line[0] == '#')
-					continue;
-				var f = line.Split(';').Select(s => s.Trim()).ToArray();
 				string table = f[0].ToLowerInvariant();
 				if (table == "unit")
 				{
@@ -85,7 +79,6 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 			return value;
 		}
 
-		private static InvalidDataException error(int lineNo, string message) =>
-			new InvalidDataException($"Line {lineNo}: {message}.");
+		private static InvalidDataException error(int lineNo, string message) => TableFileReader.Error(lineNo, message);
 	}
 }
