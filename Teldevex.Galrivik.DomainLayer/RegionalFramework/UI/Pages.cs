@@ -236,6 +236,9 @@ namespace Teldevex.Galrivik.DomainLayer.ReportHandling.UI
 			Fill(_grid, columns.ToArray(), periods.Select((g, i) => new object[] { g.Key, (int)years[i] }.Concat(byClass.Select(v => (object)v[i]))
 				.Concat(new object[] { total[i], harvest[i] }).Concat(mc == null ? new object[0] : new object[] { mc[i].Mean, mc[i].Min, mc[i].Max }).ToArray()).ToArray());
 
+			// Filling the grid can show the page and select the simulation again, which runs show
+			// once more inside this call; clearing here keeps each curve once.
+			pane.CurveList.Clear();
 			for (int c = 0; c < classes.Count; c++)
 				if (byClass[c].Any(v => v > 0))
 					pane.AddCurve(classes[c].Name, years, byClass[c], classes[c].DrawingColor, SymbolType.Circle);
