@@ -147,8 +147,8 @@ namespace Hybrid.DSP
         {
             int x = thread.threadIdx.x;
             int y = thread.blockIdx.x;
-            // The real part is cast straight to byte; the imaginary part is dropped.
-            output[x * h + y] = (byte) input[x * h + y].x;
+            // The real part is rounded and clamped to a byte; the imaginary part is dropped.
+            output[x * h + y] = (byte)GMath.Round(GMath.Min(GMath.Max(input[x * h + y].x, 0f), 255f));
         }
 
         [Cudafy]
