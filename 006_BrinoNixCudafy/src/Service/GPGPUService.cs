@@ -325,7 +325,7 @@ namespace BrinoNix.Cudafy.Service
             {
                 // A new size needs a new buffer because the copy length depends on the frame
                 // dimensions.
-                if (_image.DevData == null || ((_image.DevData != null) && (_image.Size != image.Size.ToSize())))
+                if (!_image.IsLoaded(_gpu) || ((_image.DevData != null) && (_image.Size != image.Size.ToSize())))
                 {
                     // 1) force unload
                     this.UnloadImage();
