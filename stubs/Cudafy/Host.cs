@@ -74,9 +74,7 @@ namespace Cudafy.Host
             DeviceId = deviceId;
         }
 
-        public int DeviceId { get; }
-
-        public bool IsLocked { get; private set; }
+        protected int DeviceId { get; }
 
         public abstract GPGPUProperties GetDeviceProperties(bool useAdvanced = true);
 
@@ -88,14 +86,16 @@ namespace Cudafy.Host
 
         public void DisableMultithreading() => _multithreading = false;
 
+        /// <summary>The CPU device has no context to hold; Lock only asks for multithreading to be on.</summary>
         public void Lock()
         {
             if (!_multithreading)
                 throw new CudafyHostException("Multithreading is not enabled.");
-            IsLocked = true;
         }
 
-        public void Unlock() => IsLocked = false;
+        public void Unlock()
+        {
+        }
 
         /// <summary>Launches run to the end before they return, so there is nothing to wait for.</summary>
         public void Synchronize()
@@ -122,7 +122,7 @@ namespace Cudafy.Host
             T1 t1, T2 t2, T3 t3, T4 t4, T5 t5, T6 t6)
         {
             CheckArguments(t1, t2, t3, t4, t5, t6);
-            KernelRunner.Run(gridSize, blockSize, thread => kernel(thread, t1, t2, t3, t4, t5, t6));
+            KernelRunner.Run(gridSize, blockSize, () => thread => kernel(thread, t1, t2, t3, t4, t5, t6));
         }
 
         /// <summary>Runs the [Cudafy] method of that name from the loaded modules.</summary>
@@ -136,19 +136,22 @@ namespace Cudafy.Host
             if (kernel == null)
                 throw new CudafyHostException("No kernel " + methodName + " in the loaded modules.");
             CheckArguments(arguments);
-            KernelRunner.Run(gridSize, blockSize, thread =>
+            KernelRunner.Run(gridSize, blockSize, () =>
             {
                 var all = new object[arguments.Length + 1];
-                all[0] = thread;
                 arguments.CopyTo(all, 1);
-                try
+                return thread =>
                 {
-                    kernel.Invoke(null, all);
-                }
-                catch (TargetInvocationException e)
-                {
-                    ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
+                    all[0] = thread;
+                    try
+                    {
+                        kernel.Invoke(null, all);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                    }
+                };
             });
         }
 
