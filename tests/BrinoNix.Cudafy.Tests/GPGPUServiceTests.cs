@@ -83,26 +83,26 @@ public class GPGPUServiceTests
     public void ArgumentChecksThrow()
     {
         var svc = Service();
-        Assert.Throws<ArgumentNullException>(() => svc.UploadImage(null));
+        Assert.Throws<ArgumentNullException>("image", () => svc.UploadImage(null));
         var disposed = MakeImage(W, H);
         disposed.Dispose();
-        Assert.Throws<ArgumentException>(() => svc.UploadImage(disposed));
+        Assert.Throws<ArgumentException>("image", () => svc.UploadImage(disposed));
         using (var deep = MakeImage(W, H, BitDepth.U16))
-            Assert.Throws<ArgumentException>(() => svc.UploadImage(deep));
+            Assert.Throws<ArgumentException>("image", () => svc.UploadImage(deep));
         using (var grey = MakeImage(W, H, channels: 1))
-            Assert.Throws<ArgumentException>(() => svc.UploadImage(grey));
+            Assert.Throws<ArgumentException>("image", () => svc.UploadImage(grey));
 
         var lut = new float[1, 1, 1, 3];
-        Assert.Throws<ArgumentOutOfRangeException>(() => svc.UploadLUT3D(lut, 1, 0, 0, 0, 1, 1, 1));
-        Assert.Throws<ArgumentOutOfRangeException>(() => svc.UploadLUT3D(lut, 257, 0, 0, 0, 1, 1, 1));
+        Assert.Throws<ArgumentOutOfRangeException>("size", () => svc.UploadLUT3D(lut, 1, 0, 0, 0, 1, 1, 1));
+        Assert.Throws<ArgumentOutOfRangeException>("size", () => svc.UploadLUT3D(lut, 257, 0, 0, 0, 1, 1, 1));
 
         using (var src = MakeImage(W, H))
         using (var small = MakeImage(W - 4, H))
         using (var grey = MakeImage(W, H, channels: 1))
         {
             svc.UploadImage(src);
-            Assert.Throws<ArgumentException>(() => svc.DownloadImageTo(small));
-            Assert.Throws<ArgumentException>(() => svc.DownloadImageTo(grey));
+            Assert.Throws<ArgumentException>("dst", () => svc.DownloadImageTo(small));
+            Assert.Throws<ArgumentException>("dst", () => svc.DownloadImageTo(grey));
         }
     }
 
