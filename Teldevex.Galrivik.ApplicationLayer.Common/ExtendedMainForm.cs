@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Crownwood.DotNetMagic.Controls;
 using Crownwood.DotNetMagic.Docking;
 using Teldevex.Galrivik.BaseLayer.CommandHandling;
-using Teldevex.Galrivik.BaseLayer.ConfigurationHandling;
 using Teldevex.Galrivik.BaseLayer.GalrivikForms;
 using Teldevex.Galrivik.BaseLayer.Projects;
 using Teldevex.Galrivik.BaseLayer.Services;
@@ -15,6 +13,7 @@ using Teldevex.Galrivik.DomainLayer.Applications;
 using Teldevex.Galrivik.DomainLayer.Forest;
 using Teldevex.Galrivik.DomainLayer.ProjectHandling;
 using Teldevex.Galrivik.DomainLayer.ProjectHandling.ProjectWizard;
+using Teldevex.Galrivik.DomainLayer.ProjectHandling.UI;
 using Teldevex.Galrivik.DomainLayer.StandReports;
 using TabPage = Crownwood.DotNetMagic.Controls.TabPage;
 
@@ -29,22 +28,27 @@ namespace Teldevex.Galrivik.ApplicationLayer.Common
 	/// </summary>
 	public class ExtendedMainForm : Form
 	{
-		private const string FileFilter = "Galrivik projects (*.gproj)|*.gproj|All files (*.*)|*.*";
-		private const string FolderKey = "ProjectFolder";
-
 		private readonly ToolStripMenuItem _fileMenu = new ToolStripMenuItem("&File");
 		private MenuStrip _mainMenu;
 		private readonly StatusStrip _statusStrip = new StatusStrip();
 		private readonly ToolStripStatusLabel _statusLabel = new ToolStripStatusLabel { Spring = true, TextAlign = System.Drawing.ContentAlignment.MiddleLeft };
 		private readonly Panel _dockHost = new Panel { Dock = DockStyle.Fill };
-		private readonly TextBox _startPage = new TextBox { Multiline = true, ReadOnly = true };
+		private readonly StartPageControl _startPage = new StartPageControl();
 		private readonly Dictionary<ToolStripItem, Tuple<string, string>> _disabledTooltips = new Dictionary<ToolStripItem, Tuple<string, string>>();
 		private ToolStrip _customToolStrip1;
 		private Project _project;
 		private string _title;
+		private readonly bool _keepPageControls;
 
-		public ExtendedMainForm()
+		public ExtendedMainForm() : this(false)
 		{
+		}
+
+		/// <param name="keepPageControls">A project change closes the pages but leaves their controls
+		/// undisposed, for an application that opens the same controls again.</param>
+		protected ExtendedMainForm(bool keepPageControls)
+		{
+			_keepPageControls = keepPageControls;
 			Width = 1000;
 			Height = 700;
 			_fileMenu.DropDownItems.AddRange(new ToolStripItem[]
@@ -59,6 +63,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.Common
 
 			TabbedGroups = new TabbedGroups { Dock = DockStyle.Fill };
 			TabbedGroups.ActiveLeaf.TabPages.Add(new TabPage("Start", _startPage));
+			TabbedGroups.PageChanged += _tabbedGroups_PageChanged;
 			_dockHost.Controls.Add(TabbedGroups);
 			DockingManager = new DockingManager(_dockHost);
 			Controls.Add(_dockHost);
@@ -156,12 +161,21 @@ namespace Teldevex.Galrivik.ApplicationLayer.Common
 			{
 				var page = pages[pages.Count - 1];
 				pages.Remove(page);
+				if (_keepPageControls)
+					page.Controls.Remove(page.Control);
 				page.Dispose();
 			}
 			pages[0].Selected = true;
 			Text = Project == null ? _title : $"{Project.Name} - {_title}";
 			RefreshProjectArea?.Invoke(null, EventArgs.Empty);
 			updateProjectStatus();
+		}
+
+		/// <summary>
+		/// Called when another page, or none (null), becomes the selected one.
+		/// </summary>
+		protected virtual void _tabbedGroups_PageChanged(TabbedGroups tg, TabPage tp)
+		{
 		}
 
 		/// <summary>
@@ -214,7 +228,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.Common
 
 		public void OpenProject()
 		{
-			using (var dialog = new OpenFileDialog { Filter = FileFilter, InitialDirectory = projectFolder })
+			using (var dialog = new OpenFileDialog { Filter = OpenProjectCommand.FileFilter, InitialDirectory = OpenProjectCommand.ProjectFolder })
 				if (dialog.ShowDialog(this) == DialogResult.OK)
 					OpenProject(dialog.FileName);
 		}
@@ -223,8 +237,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.Common
 		{
 			try
 			{
-				Service<ProjectService>.Get().OpenProject(fileName);
-				Configuration.Instance[FolderKey] = Path.GetDirectoryName(Path.GetFullPath(fileName));
+				ExecuteCommand(new OpenProjectCommand(fileName));
 			}
 			catch (Exception e)
 			{
@@ -238,22 +251,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.Common
 		/// </summary>
 		public void SaveProject()
 		{
-			if (!(Project is Project project))
-				return;
-			string fileName = project.FileName;
-			if (fileName == null)
-				using (var dialog = new SaveFileDialog { Filter = FileFilter, FileName = project.Name, InitialDirectory = projectFolder })
-				{
-					if (dialog.ShowDialog(this) != DialogResult.OK)
-						return;
-					fileName = dialog.FileName;
-				}
-			project.Save(fileName);
-			Configuration.Instance[FolderKey] = Path.GetDirectoryName(Path.GetFullPath(fileName));
-			updateProjectStatus();
+			if (Project is Project project)
+				ExecuteCommand(new SaveProjectCommand(project));
 		}
-
-		private static string projectFolder => Configuration.Instance[FolderKey] ?? Environment.CurrentDirectory;
 
 		#endregion
 

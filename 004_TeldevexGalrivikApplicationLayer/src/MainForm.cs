@@ -28,6 +28,7 @@ using Teldevex.Galrivik.DomainLayer.ProjectHandling.ProjectWizard;
 using Teldevex.Galrivik.DomainLayer.ValueModel;
 using Teldevex.Galrivik.ApplicationLayer.PlanBeslut.ProjectHandling;
 using Teldevex.Galrivik.ApplicationLayer.PlanBeslut.Properties;
+using TabPage = Crownwood.DotNetMagic.Controls.TabPage;
 
 namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
 {

@@ -5,3 +5,15 @@ namespace Teldevex.Galrivik.BaseLayer.ProgressHandling
 	/// </summary>
 	public delegate void UpdateStatus(string message, int percent);
 }
+
+namespace Teldevex.Galrivik.BaseLayer.ProgressHandling
+{
+	/// <summary>
+	/// A long task that ProgressForm runs and shows.
+	/// </summary>
+	public interface IProgressWorker
+	{
+		string Title { get; }
+		void Run(UpdateStatus updateStatus);
+	}
+}

@@ -80,6 +80,36 @@ namespace Teldevex.Galrivik.BaseLayer.UICommands
 		}
 	}
 
+	/// <summary>
+	/// Closes the page of that title, if one is open.
+	/// </summary>
+	public class CloseTabPageCommand : CommandBase
+	{
+		private readonly TabbedGroups _tabbedGroups;
+		private readonly string _title;
+		private readonly bool _dispose;
+
+		/// <param name="dispose">Dispose the page and its control.</param>
+		public CloseTabPageCommand(TabbedGroups tabbedGroups, string title, bool dispose)
+		{
+			_tabbedGroups = tabbedGroups;
+			_title = title;
+			_dispose = dispose;
+		}
+
+		public override void Do()
+		{
+			var page = DockingHelper.FindTabPage(_tabbedGroups, _title);
+			if (page == null)
+				return;
+			_tabbedGroups.ActiveLeaf.TabPages.Remove(page);
+			if (_dispose)
+				page.Dispose();
+			else
+				page.Controls.Remove(page.Control);
+		}
+	}
+
 	public static class DockingHelper
 	{
 		/// <summary>

@@ -10,10 +10,18 @@ namespace Crownwood.DotNetMagic.Controls
 		{
 			ActiveLeaf = new TabGroupLeaf();
 			Controls.Add(ActiveLeaf.TabControl);
+			ActiveLeaf.TabControl.SelectedIndexChanged += (s, e) => PageChanged?.Invoke(this, ActiveLeaf.TabControl.SelectedTab as TabPage);
 		}
 
 		public TabGroupLeaf ActiveLeaf { get; }
+
+		/// <summary>
+		/// Raised when another page (or none) becomes the selected one.
+		/// </summary>
+		public event PageChangeHandler PageChanged;
 	}
+
+	public delegate void PageChangeHandler(TabbedGroups tg, TabPage tp);
 
 	public class TabGroupLeaf
 	{

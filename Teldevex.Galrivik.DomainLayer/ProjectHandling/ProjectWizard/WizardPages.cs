@@ -22,17 +22,26 @@ namespace Teldevex.Galrivik.DomainLayer.ProjectHandling.ProjectWizard
 		{
 			_requiredTables = requiredTables ?? new string[0];
 			_canBeEmpty = canBeEmpty;
+			Control = FilePanel("Forest file (treatment units and their trees):", "Forest files (*.txt)|*.txt|All files (*.*)|*.*", _fileBox);
+		}
+
+		/// <summary>
+		/// A page's control choosing a file: the label, the file's box and a Browse button.
+		/// </summary>
+		internal static Panel FilePanel(string label, string filter, TextBox fileBox)
+		{
 			var browse = new Button { Text = "Browse...", Dock = DockStyle.Top };
 			browse.Click += (s, e) =>
 			{
-				using (var dialog = new OpenFileDialog { Filter = "Forest files (*.txt)|*.txt|All files (*.*)|*.*" })
+				using (var dialog = new OpenFileDialog { Filter = filter })
 					if (dialog.ShowDialog() == DialogResult.OK)
-						FileName = dialog.FileName;
+						fileBox.Text = dialog.FileName;
 			};
-			Control = new Panel();
-			Control.Controls.Add(browse);
-			Control.Controls.Add(_fileBox);
-			Control.Controls.Add(new Label { Text = "Forest file (treatment units and their trees):", Dock = DockStyle.Top });
+			var panel = new Panel();
+			panel.Controls.Add(browse);
+			panel.Controls.Add(fileBox);
+			panel.Controls.Add(new Label { Text = label, Dock = DockStyle.Top });
+			return panel;
 		}
 
 		public Control Control { get; }
