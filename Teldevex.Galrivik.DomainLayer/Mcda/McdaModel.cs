@@ -205,6 +205,8 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda
 		{
 			var plans = GetSelectedPlans();
 			var scores = plans.ToDictionary(p => p.Id, p => 0.0);
+			if (plans.Count == 0)
+				return scores;
 			foreach (var leaf in Root.Descendants().Where(n => IsConfigured(n, plans)))
 			{
 				double weight = PathWeight(stakeholder, leaf, plans);
