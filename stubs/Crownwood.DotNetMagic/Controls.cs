@@ -10,7 +10,14 @@ namespace Crownwood.DotNetMagic.Controls
 		{
 			ActiveLeaf = new TabGroupLeaf();
 			Controls.Add(ActiveLeaf.TabControl);
-			ActiveLeaf.TabControl.SelectedIndexChanged += (s, e) => PageChanged?.Invoke(this, ActiveLeaf.TabControl.SelectedTab as TabPage);
+			ActiveLeaf.TabControl.SelectedIndexChanged += (s, e) =>
+			{
+				// The selected page shows its control, also one hidden before.
+				var page = ActiveLeaf.TabControl.SelectedTab as TabPage;
+				page?.Show();
+				page?.Control.Show();
+				PageChanged?.Invoke(this, page);
+			};
 		}
 
 		public TabGroupLeaf ActiveLeaf { get; }

@@ -189,6 +189,10 @@ namespace PlanBeslut.Tests
 		public void EachViewReopensWithItsTitleFromTheViewMenu()
 		{
 			open(threePlans());
+			// The method view is shown after the project change; a view selected later shows its control.
+			Assert.True(pages[1].Selected);
+			pages[2].Selected = true;
+			Assert.True(pages[2].Control.Visible);
 			var items = new[] { "mcdaModelToolStripMenuItem", "goalEditorToolStripMenuItem", "viewStakeholderEditorToolStripMenuItem",
 				"criteriaAssignmentToolStripMenuItem", "plansToolStripMenuItem", "evaluatedResultsToolStripMenuItem" };
 			for (int i = 0; i < items.Length; i++)
