@@ -8,6 +8,7 @@ using Crownwood.DotNetMagic.Controls;
 using Teldevex.Galrivik.ApplicationLayer.PlanBeslut;
 using Teldevex.Galrivik.ApplicationLayer.PlanBeslut.ProjectHandling;
 using Teldevex.Galrivik.BaseLayer.AppSettings;
+using Teldevex.Galrivik.BaseLayer.GalrivikForms;
 using Teldevex.Galrivik.BaseLayer.Projects;
 using Teldevex.Galrivik.BaseLayer.Services;
 using Teldevex.Galrivik.BaseLayer.Utilities.AppHelpers;
@@ -307,6 +308,26 @@ namespace PlanBeslut.Tests
 			Assert.Contains("Anna", view<StakeholderEditor>().List.Items.Cast<IStakeholder>().Select(s => s.Name));
 			click("_fetchUserWeightsToolStripMenuItem");
 			Assert.Single(model.TemporaryStakeholders);
+		}
+
+		[Fact]
+		public void AWrongLineInAUsersFileIsShownAndNothingIsFetched()
+		{
+			var model = open(threePlans());
+			AppSettingsManager.Settings<ServerSettings>().DatabaseAddress = _dir;
+			string users = Path.Combine(_dir, "PlanEval", model.ModelId.ToString(), "users");
+			Directory.CreateDirectory(users);
+			File.WriteAllText(Path.Combine(users, "Bo.txt"), "Economy;2\n");
+			string shown = null;
+
+			answer(() => click("_fetchUserWeightsToolStripMenuItem"), f => f is ErrorDialog, dialog =>
+			{
+				shown = find<TextBox>(dialog).Text;
+				dialog.Close();
+			});
+
+			Assert.StartsWith(Path.Combine(users, "Bo.txt") + ", line 1: expected \"criterion id;weight\"", shown);
+			Assert.Empty(model.TemporaryStakeholders);
 		}
 
 		[Fact]
