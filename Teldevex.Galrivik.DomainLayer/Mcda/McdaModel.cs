@@ -6,6 +6,7 @@ using PlanEvalWeb.Data.Data;
 using Teldevex.Galrivik.BaseLayer.Projects;
 using Teldevex.Galrivik.BaseLayer.Services;
 using Teldevex.Galrivik.DomainLayer.Forest;
+using Teldevex.Galrivik.DomainLayer.ProjectHandling;
 using Teldevex.Galrivik.DomainLayer.ResultHandling;
 
 namespace Teldevex.Galrivik.DomainLayer.Mcda
@@ -42,7 +43,7 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda
 	/// tree, the plans checked for evaluation and the stakeholders. Online users' weights fetched
 	/// from the web database are held as temporary stakeholders.
 	/// </summary>
-	public class McdaModel : IProjectItem
+	public class McdaModel : IProjectItem, ITemplateItem
 	{
 		private WeightMethod _planWeightMethod;
 
@@ -94,6 +95,15 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda
 			if (model == null)
 				project.AddItem(model = new McdaModel());
 			return model;
+		}
+
+		/// <summary>
+		/// A model taken from a template is a model of its own on the web, without the template's plans.
+		/// </summary>
+		public void TakenFromTemplate()
+		{
+			ModelId = Guid.NewGuid();
+			SelectedPlans.Clear();
 		}
 
 		public void NotifyChanged() => ItemChanged?.Invoke(this, EventArgs.Empty);

@@ -20,12 +20,10 @@ namespace Teldevex.Galrivik.DomainLayer.ProjectHandling
 		public static IEnumerable<string> DisplayNames => _types.Values.Select(t => t.Item1);
 
 		/// <summary>
-		/// Puts the template's items of the registered types into the project, in place of its own;
-		/// returns how many.
+		/// Puts the template's items of the registered types into the project, in place of its own.
 		/// </summary>
-		public static int CopyItems(IProject template, IProject project)
+		public static void CopyItems(IProject template, IProject project)
 		{
-			int count = 0;
 			foreach (var type in _types)
 			{
 				var item = template.GetItem(type.Key);
@@ -34,10 +32,19 @@ namespace Teldevex.Galrivik.DomainLayer.ProjectHandling
 				var old = project.GetItem(type.Key);
 				if (old != null)
 					project.RemoveItem(old);
-				project.AddItem(type.Value.Item2?.Invoke(item) ?? item);
-				count++;
+				item = type.Value.Item2?.Invoke(item) ?? item;
+				(item as ITemplateItem)?.TakenFromTemplate();
+				project.AddItem(item);
 			}
-			return count;
 		}
+	}
+
+	/// <summary>
+	/// A project item that a new project can take from a template; it then drops what belongs to
+	/// the template project alone.
+	/// </summary>
+	public interface ITemplateItem
+	{
+		void TakenFromTemplate();
 	}
 }

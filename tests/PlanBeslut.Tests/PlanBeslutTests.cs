@@ -352,6 +352,7 @@ namespace PlanBeslut.Tests
 
 			var model = Service<IProjectService>.Get().ActiveProject.GetItem<McdaModel>();
 			Assert.Equal("Economy", model.Root.Children.Single().Name);
+			Assert.NotEqual(template.GetItem<McdaModel>().ModelId, model.ModelId);
 			Assert.Equal("Owner", model.Stakeholders.Single().Name);
 			var editor = view<StakeholderEditor>();
 			editor.List.SelectedIndex = 0;
