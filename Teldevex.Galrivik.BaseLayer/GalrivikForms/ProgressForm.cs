@@ -6,7 +6,7 @@ namespace Teldevex.Galrivik.BaseLayer.GalrivikForms
 {
 	/// <summary>
 	/// Runs a worker when shown, with its messages and a progress bar. It closes itself (OK) when
-	/// the worker is done; if the worker fails it stays open with the error, and Error holds it.
+	/// the worker is done; if the worker fails it stays open with the error.
 	/// </summary>
 	public class ProgressForm : Form
 	{
@@ -28,8 +28,6 @@ namespace Teldevex.Galrivik.BaseLayer.GalrivikForms
 			CancelButton = close;
 		}
 
-		public Exception Error { get; private set; }
-
 		protected override void OnShown(EventArgs e)
 		{
 			base.OnShown(e);
@@ -45,7 +43,6 @@ namespace Teldevex.Galrivik.BaseLayer.GalrivikForms
 			}
 			catch (Exception ex)
 			{
-				Error = ex;
 				_message.Text = ex.Message;
 			}
 		}

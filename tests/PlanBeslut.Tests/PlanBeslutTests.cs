@@ -107,7 +107,8 @@ namespace PlanBeslut.Tests
 			var editor = view<CriteriaEditor>();
 			CriteriaNode add(string parent, string leaf, string figure)
 			{
-				editor.Tree.SelectedNode = editor.Tree.Nodes[0];
+				var tree = find<TreeView>(editor);
+				tree.SelectedNode = tree.Nodes[0];
 				var node = editor.AddCriterion(parent);
 				editor.AddCriterion(leaf);
 				find<ComboBox>(editor).SelectedItem = figure;
@@ -123,7 +124,8 @@ namespace PlanBeslut.Tests
 			var control = (WeightAssignTreeControl)pages.Single(p => p.Title == stakeholder).Control;
 			foreach (var (node, weight) in weights)
 			{
-				control.Tree.SelectedNode = control.Tree.Nodes.Cast<TreeNode>().Single(n => n.Tag == node);
+				var tree = find<TreeView>(control);
+				tree.SelectedNode = tree.Nodes.Cast<TreeNode>().Single(n => n.Tag == node);
 				find<NumericUpDown>(control).Value = (decimal)weight;
 			}
 		}
@@ -131,7 +133,7 @@ namespace PlanBeslut.Tests
 		private Dictionary<string, double[]> results()
 		{
 			click("evaluatedResultsToolStripMenuItem");
-			var grid = view<EvaluatedResultsControl>().Grid;
+			var grid = find<DataGridView>(view<EvaluatedResultsControl>());
 			return grid.Columns.Cast<DataGridViewColumn>().Skip(1).ToDictionary(c => c.HeaderText,
 				c => grid.Rows.Cast<DataGridViewRow>().Select(r => Math.Round((double)r.Cells[c.Index].Value, 4)).ToArray());
 		}
@@ -221,7 +223,7 @@ namespace PlanBeslut.Tests
 			Assert.Equal(("Owner", true), (pages.Last().Title, pages.Last().Selected));
 			editor.RenameSelected("Forest owner");
 			Assert.Equal("Forest owner", pages.Last().Title);
-			Assert.Equal("Forest owner", view<CriteriaAssignmentControl>().Grid.Columns[1].HeaderText);
+			Assert.Equal("Forest owner", find<DataGridView>(view<CriteriaAssignmentControl>()).Columns[1].HeaderText);
 			editor.RemoveSelected();
 			Assert.Equal(Views, pages.Select(p => p.Title));
 			Assert.Empty(model.Stakeholders);
@@ -247,11 +249,11 @@ namespace PlanBeslut.Tests
 			Assert.Equal(new[] { 0.5, 0.5, 0.4167 }, scores["Mean"]);
 
 			// Nature leaves economy out: only the volume counts for it.
-			var assignment = view<CriteriaAssignmentControl>().Grid;
+			var assignment = find<DataGridView>(view<CriteriaAssignmentControl>());
 			int row = assignment.Rows.Cast<DataGridViewRow>().Single(r => r.Tag == economy).Index;
 			assignment[2, row].Value = false;
 			Assert.Equal(new[] { 0.0, 1, 0.5 }, results()["Nature"]);
-			Assert.DoesNotContain("Economy", ((WeightAssignTreeControl)pages.Single(p => p.Title == "Nature").Control).Tree.Nodes.Cast<TreeNode>().Select(n => n.Text.Split(':')[0]));
+			Assert.DoesNotContain("Economy", find<TreeView>(pages.Single(p => p.Title == "Nature").Control).Nodes.Cast<TreeNode>().Select(n => n.Text.Split(':')[0]));
 		}
 
 		[Fact]
@@ -305,7 +307,7 @@ namespace PlanBeslut.Tests
 			click("_fetchUserWeightsToolStripMenuItem");
 
 			Assert.Equal(new[] { 0.25, 0.75, 0.4583 }, results()["Anna"]);
-			Assert.Contains("Anna", view<StakeholderEditor>().List.Items.Cast<IStakeholder>().Select(s => s.Name));
+			Assert.Contains("Anna", find<ListBox>(view<StakeholderEditor>()).Items.Cast<IStakeholder>().Select(s => s.Name));
 			click("_fetchUserWeightsToolStripMenuItem");
 			Assert.Single(model.TemporaryStakeholders);
 		}
@@ -355,7 +357,7 @@ namespace PlanBeslut.Tests
 			Assert.NotEqual(template.GetItem<McdaModel>().ModelId, model.ModelId);
 			Assert.Equal("Owner", model.Stakeholders.Single().Name);
 			var editor = view<StakeholderEditor>();
-			editor.List.SelectedIndex = 0;
+			find<ListBox>(editor).SelectedIndex = 0;
 			editor.ViewSelected();
 			Assert.IsType<WeightAssignTreeControl>(pages.Single(p => p.Title == "Owner").Control);
 		}

@@ -120,8 +120,6 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda.UI
 		/// </summary>
 		public event EventHandler NodeConfigurationChanged;
 
-		public TreeView Tree => _tree;
-
 		private CriteriaNode selected => _tree.SelectedNode?.Tag as CriteriaNode;
 
 		/// <summary>

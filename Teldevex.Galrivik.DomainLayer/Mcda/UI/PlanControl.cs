@@ -12,7 +12,6 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda.UI
 	public class PlanControl : McdaView
 	{
 		private readonly ListView _list = new ListView { Dock = DockStyle.Fill, View = View.Details, CheckBoxes = true, FullRowSelect = true };
-		private readonly List<Node> _nodes = new List<Node>();
 		private bool _syncing;
 
 		public PlanControl()
@@ -31,8 +30,6 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda.UI
 		/// </summary>
 		public event EventHandler<NodeEventArgs> NotifyPlansSelected;
 
-		public IReadOnlyList<Node> Nodes => _nodes;
-
 		protected override void RefreshView()
 		{
 			var model = Model;
@@ -45,7 +42,6 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda.UI
 			_list.Columns.Add("Plan", 120);
 			foreach (var figure in figures)
 				_list.Columns.Add(figure, 130);
-			_nodes.Clear();
 			foreach (var plan in plans)
 			{
 				var node = new Node(plan.Name) { Tag = plan, Checked = model.SelectedPlans.Contains(plan.Id) };
@@ -55,7 +51,6 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda.UI
 					Checked = node.Checked
 				};
 				node.CheckedChanged += (s, e) => checkedChanged(node, item);
-				_nodes.Add(node);
 				_list.Items.Add(item);
 			}
 			_list.EndUpdate();

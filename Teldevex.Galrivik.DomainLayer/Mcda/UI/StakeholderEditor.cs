@@ -48,8 +48,6 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda.UI
 
 		public event EventHandler<EventArgs<IStakeholder>> StakeholderChanged;
 
-		public ListBox List => _list;
-
 		public void SetDbContext(PlanEvalDbContext context) =>
 			_web.Text = context == null ? "No web database: check the server settings." : "Web database: " + context.Folder;
 

@@ -41,8 +41,6 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda.UI
 			UpdateTree();
 		}
 
-		public TreeView Tree => _tree;
-
 		public void StopListeningToProjectChangedEvent() => Service<IProjectService>.Get().ActiveProjectChanged -= projectChanged;
 
 		private void projectChanged(object sender, EventArgs e) => UpdateTree();
@@ -148,8 +146,6 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda.UI
 			return _instance;
 		}
 
-		public DataGridView Grid => _grid;
-
 		public void UpdateData(IEnumerable<IStakeholder> stakeholders, IEnumerable<CriteriaNode> nodes)
 		{
 			_loading = true;
@@ -180,8 +176,6 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda.UI
 		{
 			Controls.Add(_grid);
 		}
-
-		public DataGridView Grid => _grid;
 
 		public void UpdateResults()
 		{
