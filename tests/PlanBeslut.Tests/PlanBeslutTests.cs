@@ -40,7 +40,8 @@ namespace PlanBeslut.Tests
 		public void Dispose()
 		{
 			_form?.Dispose();
-			AppSettingsManager.Settings<ServerSettings>().DatabaseAddress = _databaseAddress;
+			if (AppSettingsManager.Settings<ServerSettings>().DatabaseAddress != _databaseAddress)
+				AppSettingsManager.Settings<ServerSettings>().DatabaseAddress = _databaseAddress;
 			Directory.Delete(_dir, true);
 		}
 
