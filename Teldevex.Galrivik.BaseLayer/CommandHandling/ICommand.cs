@@ -10,3 +10,11 @@ namespace Teldevex.Galrivik.BaseLayer.CommandHandling
 		public abstract void Do();
 	}
 }
+
+namespace Teldevex.Galrivik.BaseLayer.CommandHandling
+{
+	public class CommandManager
+	{
+		public void ExecuteCommand(ICommand command) => command.Do();
+	}
+}

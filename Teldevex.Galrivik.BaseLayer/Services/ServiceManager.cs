@@ -44,6 +44,11 @@ namespace Teldevex.Galrivik.BaseLayer.Services
 			return service;
 		}
 
+		/// <summary>
+		/// Adds a service that is not found by LoadServices.
+		/// </summary>
+		public void AddService(object service) => _services.Add(service);
+
 		public bool IsServiceLoaded<T>() => _services.OfType<T>().Any();
 
 		public void ActivateServices()

@@ -16,6 +16,11 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 
 		public List<Guid> SelectedAreas { get; set; } = new List<Guid>();
 
+		/// <summary>
+		/// The number of periods (period 0 included) a treatment unit is stepped through.
+		/// </summary>
+		public int MaxPeriods { get; set; } = 10;
+
 		public bool ForestDbValid => Project?.GetItem<ForestData>()?.IsValid == true;
 
 		public IEnumerable<TreatmentUnit> TreatmentUnits

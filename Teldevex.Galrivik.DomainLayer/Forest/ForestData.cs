@@ -29,7 +29,7 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 		[XmlArrayItem("Unit")] public List<string> TreatmentUnitIds { get; set; } = new List<string>();
 	}
 
-	public class TreatmentUnit
+	public partial class TreatmentUnit
 	{
 		[XmlAttribute] public string Id { get; set; }
 		[XmlAttribute] public double Hectares { get; set; }

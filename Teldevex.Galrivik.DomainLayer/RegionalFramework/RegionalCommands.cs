@@ -35,6 +35,15 @@ namespace Teldevex.Galrivik.DomainLayer.RegionalFramework
 		}
 
 		/// <summary>
+		/// Thinning: every tree class keeps the same share (keep, a fraction) of its stems.
+		/// </summary>
+		public static void Thin(TreatmentUnit unit, double keep)
+		{
+			foreach (var tree in unit.Trees)
+				tree.Stems *= keep;
+		}
+
+		/// <summary>
 		/// Simulates each unit over the settings' periods: it grows for a period, then a unit past the
 		/// harvest volume is thinned (every tree class by the same share) down to it.
 		/// </summary>
@@ -51,8 +60,7 @@ namespace Teldevex.Galrivik.DomainLayer.RegionalFramework
 					double volume = KeyFigures.Volume(unit);
 					double keep = volume > settings.HarvestVolume ? settings.HarvestVolume / volume : 1;
 					record(simulation, unit, period, keep);
-					foreach (var tree in unit.Trees)
-						tree.Stems *= keep;
+					Thin(unit, keep);
 				}
 				updateStatus?.Invoke($"Simulated {unit.Id} ({i + 1} of {units.Count})", (i + 1) * 100 / units.Count);
 			}

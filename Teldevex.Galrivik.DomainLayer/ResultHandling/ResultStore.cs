@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Xml.Serialization;
 using Teldevex.Galrivik.BaseLayer.Projects;
 using Teldevex.Galrivik.DomainLayer.CommonForestModels;
 using Teldevex.Galrivik.DomainLayer.RegionalFramework;
+using Teldevex.Galrivik.DomainLayer.TreatmentModel;
 
 namespace Teldevex.Galrivik.DomainLayer.ResultHandling
 {
@@ -29,6 +31,25 @@ namespace Teldevex.Galrivik.DomainLayer.ResultHandling
 		[XmlAttribute] public int StartYear { get; set; }
 		[XmlAttribute] public int PeriodLength { get; set; }
 		public List<PeriodResult> Results { get; set; } = new List<PeriodResult>();
+
+		/// <summary>
+		/// A stand simulation's treatment unit (OriginalTreatmentUnitGuid), and its treatments.
+		/// </summary>
+		[XmlAttribute] public Guid TreatmentUnitGuid { get; set; }
+		public List<TreatmentData> Treatments { get; set; } = new List<TreatmentData>();
+
+		/// <summary>
+		/// The simulated treatment unit: one row, its guid in the column TREATMENTUNITGUID.
+		/// </summary>
+		public DataTable GetTreatmentUnitData()
+		{
+			var table = new DataTable();
+			table.Columns.Add("TREATMENTUNITGUID", typeof(Guid));
+			table.Rows.Add(TreatmentUnitGuid);
+			return table;
+		}
+
+		public ResultReader GetResultReader() => new ResultReader(this);
 	}
 
 	/// <summary>

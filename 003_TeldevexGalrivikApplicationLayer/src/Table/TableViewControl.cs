@@ -58,6 +58,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
         protected override void Dispose(bool disposing)
         {
+            if (_projectService != null)
+                _projectService.ActiveProjectChanged -= new EventHandler(_projectService_ActiveProjectChanged);
             if (_treatmentManager != null)
             {
                 _treatmentManager.TreatmentUnitChanged -= new EventHandler<TreatmentManager.TreatmentUnitEventArgs>(manager_TreatmentUnitChanged);
@@ -248,9 +250,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
                 foreach (ColumnHandler prop in _columns)
                 {
-                    if ((prop.TreatmentUnitResultType == TreatmentUnitResultType.Current && result.ContainsBefore(prop.Property.DeclaringType))
-                        || (prop.TreatmentUnitResultType == TreatmentUnitResultType.After && result.ContainsAfter(prop.Property.DeclaringType))
-                        || (prop.TreatmentUnitResultType == TreatmentUnitResultType.Treatment && result.ContainsTreatment(prop.Property.DeclaringType)))
+                    if ((prop.TreatmentUnitResultType == TreatmentUnitResultType.BEFORE_TREATMENT && result.ContainsBefore(prop.Property.DeclaringType))
+                        || (prop.TreatmentUnitResultType == TreatmentUnitResultType.AFTER_TREATMENT && result.ContainsAfter(prop.Property.DeclaringType))
+                        || (prop.TreatmentUnitResultType == TreatmentUnitResultType.TREATMENT && result.ContainsTreatment(prop.Property.DeclaringType)))
                     {
                         Forest.TreatmentUnitResultAttribute attr = (Forest.TreatmentUnitResultAttribute)Attribute.GetCustomAttribute(prop.Property.DeclaringType, typeof(Forest.TreatmentUnitResultAttribute));
                         if (attr != null)
@@ -541,6 +543,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
         private void _projectService_ActiveProjectChanged(object sender, EventArgs e)
         {
+            // A page closed during this same change is disposed and has nothing to reload.
+            if (IsDisposed)
+                return;
             SetProject((Project)_projectService.ActiveProject);
             ReloadData();
         }

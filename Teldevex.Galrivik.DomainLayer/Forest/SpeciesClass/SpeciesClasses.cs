@@ -31,6 +31,9 @@ namespace Teldevex.Galrivik.DomainLayer.Forest.SpeciesClass
 	{
 		public List<SpeciesClass> Classes { get; set; } = new List<SpeciesClass>();
 
+		[XmlIgnore] public int NumGroups => Classes.Count;
+		[XmlIgnore] public string[] Names => Classes.Select(c => c.Name).ToArray();
+
 		/// <summary>
 		/// The class of a species group, or null.
 		/// </summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
@@ -328,6 +329,7 @@ namespace Teldevex.Galrivik.DomainLayer.ResultHandling.UI
 		private readonly ToolStrip _toolbar = new ToolStrip { Visible = false };
 		private readonly ComboBox _type = new ComboBox { Dock = DockStyle.Top, DropDownStyle = ComboBoxStyle.DropDownList, DataSource = Enum.GetValues(typeof(ResultType)), Visible = false };
 		private Simulation[] _shown = new Simulation[0];
+		private Guid? _treatmentUnitGuid;
 
 		public ResultListControl()
 		{
@@ -335,6 +337,8 @@ namespace Teldevex.Galrivik.DomainLayer.ResultHandling.UI
 			_grid.MultiSelect = false;
 			_grid.SelectionChanged += (s, e) => SelectionChanged?.Invoke(this, EventArgs.Empty);
 			_toolbar.Items.Add("Delete", null, (s, e) => DeleteSelected());
+			_toolbar.Items.Add("View selected row", null, (s, e) => viewSelectedRow());
+			_grid.CellDoubleClick += (s, e) => viewSelectedRow();
 			_type.SelectedIndexChanged += (s, e) => ResultType = (ResultType)_type.SelectedItem;
 			Controls.Add(_grid);
 			Controls.Add(_type);
@@ -343,15 +347,46 @@ namespace Teldevex.Galrivik.DomainLayer.ResultHandling.UI
 
 		public event EventHandler SelectionChanged;
 
+		/// <summary>
+		/// Raised by the toolbar's View selected row, or a double click, with the selected simulation.
+		/// </summary>
+		public event EventHandler<ResultHeaderEventArgs> ViewSelectedRow;
+
+		public class ResultHeaderEventArgs : EventArgs
+		{
+			public ResultHeaderEventArgs(IList<object> resultHeaders) => ResultHeaders = resultHeaders;
+			public IList<object> ResultHeaders { get; }
+		}
+
+		/// <summary>
+		/// Shows only the simulations of this treatment unit (null: of all).
+		/// </summary>
+		public Guid? TreatmentUnitGuid
+		{
+			get => _treatmentUnitGuid;
+			set
+			{
+				_treatmentUnitGuid = value;
+				RefreshPage();
+			}
+		}
+
 		public bool UseOptimizationsAsSimulations { get; set; }
 		public ResultType ResultType { get; set; }
 		public bool ShowToolbar { get => _toolbar.Visible; set => _toolbar.Visible = value; }
 		public bool ShowSimulationTypeControl { get => _type.Visible; set => _type.Visible = value; }
+		public bool ShowResultTypes { get => ShowSimulationTypeControl; set => ShowSimulationTypeControl = value; }
 
 		public DataGridView Grid => _grid;
 
 		public Simulation SelectedSimulation =>
 			_grid.CurrentRow != null && _grid.CurrentRow.Index < _shown.Length ? _shown[_grid.CurrentRow.Index] : _shown.LastOrDefault();
+
+		private void viewSelectedRow()
+		{
+			var simulation = SelectedSimulation;
+			ViewSelectedRow?.Invoke(this, new ResultHeaderEventArgs(simulation == null ? new object[0] : new object[] { simulation }));
+		}
 
 		public void DeleteSelected()
 		{
@@ -365,7 +400,7 @@ namespace Teldevex.Galrivik.DomainLayer.ResultHandling.UI
 
 		public override void RefreshPage()
 		{
-			_shown = Project?.GetItem<ResultStore>()?.Simulations.Where(s => s.ResultType == ResultType).ToArray() ?? new Simulation[0];
+			_shown = Project?.GetItem<ResultStore>()?.Simulations.Where(s => s.ResultType == ResultType && (TreatmentUnitGuid == null || s.TreatmentUnitGuid == TreatmentUnitGuid)).ToArray() ?? new Simulation[0];
 			var hectares = Project?.GetItem<ForestData>()?.TreatmentUnits.ToDictionary(u => u.Id, u => u.Hectares);
 			Fill(_grid, new[] { "Simulation", "Start year", "Periods", "Units", "Volume at start m³", "Volume at end m³", "Harvest m³" },
 				_shown.Select(s =>

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Crownwood.DotNetMagic.Docking;
+using Teldevex.Galrivik.ApplicationLayer.Common;
+using Teldevex.Galrivik.ApplicationLayer.StandVis.Commands;
+using Teldevex.Galrivik.ApplicationLayer.StandVis.ProjectHandling;
+using Teldevex.Galrivik.ApplicationLayer.StandVis.Properties;
+using Teldevex.Galrivik.ApplicationLayer.StandVis.Table;
+using Teldevex.Galrivik.BaseLayer.CommandHandling;
+using Teldevex.Galrivik.BaseLayer.UICommands;
+using Teldevex.Galrivik.DomainLayer.Forest;
+using Teldevex.Galrivik.DomainLayer.ProjectHandling;
+using Teldevex.Galrivik.DomainLayer.ProjectHandling.ProjectWizard;
+using Teldevex.Galrivik.DomainLayer.ProjectHandling.UI;
+using Teldevex.Galrivik.DomainLayer.StandVis.TreatmentHandling;
+using Teldevex.Galrivik.DomainLayer.StandVis.Visual;
+
+namespace Teldevex.Galrivik.ApplicationLayer.StandVis
+{
+	/// <summary>
+	/// StandVis's main window: the treatment unit chosen in the Area Selection window is stepped
+	/// through its periods from the Treatment menu and shown on the Table and Saved simulations pages.
+	/// </summary>
+	public class MainForm : ExtendedMainForm
+	{
+		private const string AreaSelectionTitle = "Area Selection";
+		private const double ThinningShare = 0.3;
+
+		private readonly TreatmentManager _treatmentManager = new TreatmentManager();
+		private readonly VisualForestManager _visualForestManager;
+		private readonly MenuStrip _menu = new MenuStrip();
+		private ProjectAreaControl _projectAreaControl;
+		private string _treeListFolder;
+
+		public MainForm()
+		{
+			Text = "StandVis";
+			SelectArea = true;
+			_visualForestManager = new VisualForestManager(_treatmentManager);
+			var view = new ToolStripMenuItem("&View", null,
+				new ToolStripMenuItem(Resources.TablePageName, null, (s, e) => ExecuteCommand(tablePageCommand())),
+				new ToolStripMenuItem(Resources.SavedSimulationsPage, null, (s, e) => ExecuteCommand(savedSimulationsPageCommand())),
+				new ToolStripMenuItem(AreaSelectionTitle, null, (s, e) => ExecuteCommand(areaSelectionCommand())));
+			var treatment = new ToolStripMenuItem("&Treatment", null,
+				new ToolStripMenuItem("&Next period", null, (s, e) => withUnit(() => { if (!_treatmentManager.NextPeriod()) updateStatus("The planning horizon is reached (Tools > Change max periods).", 0); }), Keys.Control | Keys.Right),
+				new ToolStripMenuItem($"&Thin ({ThinningShare:P0} of the stems)", null, (s, e) => withUnit(() => _treatmentManager.Thin(ThinningShare)), Keys.Control | Keys.T),
+				new ToolStripMenuItem("&Back", null, (s, e) => withUnit(() => _treatmentManager.Back()), Keys.Control | Keys.Left),
+				new ToolStripSeparator(),
+				new ToolStripMenuItem("&Save simulation", null, (s, e) => withUnit(() => _treatmentManager.SaveSimulation((Project)Project))));
+			var tools = new ToolStripMenuItem("T&ools", null,
+				new ToolStripMenuItem("Change &max periods...", null, (s, e) => ExecuteCommand(new ChangeMaxPeriodsCommand(Project, _treatmentManager))),
+				new ToolStripMenuItem("&Species classes...", null, (s, e) => ExecuteCommand(new Commands.OpenSpeciesClassEditorCommand((Project)Project, _visualForestManager))),
+				new ToolStripMenuItem("Save &tree list...", null, (s, e) => withUnit(saveTreeList)));
+			_menu.Items.AddRange(new ToolStripItem[] { view, treatment, tools });
+			Controls.Add(_menu);
+			ProjectStatusHandler.AddToolStripItemsToEvaluate(ProjectStatusHandler.ProjectNotNull,
+				view.DropDownItems.Cast<ToolStripItem>().Concat(treatment.DropDownItems.Cast<ToolStripItem>()).Concat(tools.DropDownItems.Cast<ToolStripItem>()).ToArray());
+		}
+
+		/// <summary>
+		/// Called by the message pump whenever the application is idle.
+		/// </summary>
+		public void Render()
+		{
+			// The stand's 3D view will be drawn here; the pages need no drawing of their own.
+		}
+
+		protected override IEnumerable<IProjectStart> GetProjectStarts() =>
+			new IProjectStart[] { new StandwiseStart() }.Concat(base.GetProjectStarts());
+
+		protected override void createCustomControls()
+		{
+			_projectAreaControl = new ProjectAreaControl { NodesSelectable = true };
+			_projectAreaControl.Tree.AfterSelect += (s, e) =>
+			{
+				if (e.Node.Tag is TreatmentUnit unit)
+					_treatmentManager.SetTreatmentUnit(unit, (Project)Project);
+			};
+			RefreshProjectArea += (s, e) => _projectAreaControl.RefreshNodes((Guid?)s);
+		}
+
+		protected override void addCustomContent(WindowContent wcBottom)
+		{
+			DockingManager.AddContentWithState(DockingHelper.GetContent(AreaSelectionTitle, _projectAreaControl, DockingManager), State.DockRight).Width = 250;
+		}
+
+		protected override void AnalysisAreaChanged()
+		{
+			base.AnalysisAreaChanged();
+			_projectAreaControl.RefreshNodes(true);
+		}
+
+		protected override void changeProject()
+		{
+			base.changeProject();
+			_treatmentManager.SetTreatmentUnit(null, null);
+			if (Project != null)
+			{
+				ExecuteCommand(savedSimulationsPageCommand());
+				ExecuteCommand(tablePageCommand());
+			}
+		}
+
+		private ICommand tablePageCommand() => new OpenTabPageCommand(TabbedGroups, Resources.TablePageName, () =>
+		{
+			var table = new TableViewControl(_treatmentManager);
+			// The table's own menu joins the main menu while the page is open.
+			var items = table.GetMainMenuItems();
+			_menu.Items.AddRange(items);
+			table.Disposed += (s, e) => Array.ForEach(items, _menu.Items.Remove);
+			return table;
+		}) { TabIndex = 1 };
+
+		private ICommand savedSimulationsPageCommand() => new OpenTabPageCommand(TabbedGroups, Resources.SavedSimulationsPage, () =>
+		{
+			var page = new SavedSimulationViewControl(_treatmentManager);
+			page.ApplyTreatmentProgram += (s, e) => _treatmentManager.ApplyTreatmentProgram(e.Treatments);
+			return page;
+		});
+
+		private ICommand areaSelectionCommand() =>
+			new OpenContentPageCommand(DockingManager, AreaSelectionTitle, State.DockRight, () => _projectAreaControl);
+
+		private void saveTreeList()
+		{
+			var command = new SaveTreeListToFileCommand((Project)Project, _treatmentManager.TreatmentUnit, _visualForestManager.VisualForest, _treeListFolder, false);
+			ExecuteCommand(command);
+			_treeListFolder = command.DefaultSaveDir;
+		}
+
+		private void withUnit(Action action)
+		{
+			if (_treatmentManager.TreatmentUnit == null)
+				updateStatus("Choose a treatment unit in the Area Selection window.", 0);
+			else
+				action();
+		}
+	}
+}
