@@ -98,20 +98,24 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 			_treatmentManager.SetTreatmentUnit(null, null);
 			if (Project != null)
 			{
-				ExecuteCommand(savedSimulationsPageCommand());
 				ExecuteCommand(tablePageCommand());
+				ExecuteCommand(savedSimulationsPageCommand());
+				DockingHelper.FindTabPage(TabbedGroups, Resources.TablePageName).Selected = true;
 			}
 		}
 
 		private ICommand tablePageCommand() => new OpenTabPageCommand(TabbedGroups, Resources.TablePageName, () =>
 		{
 			var table = new TableViewControl(_treatmentManager);
-			// The table's own menu joins the main menu while the page is open.
+			// The table's own menu joins the main menu while the page is open. Mono keeps a moved item's
+			// old (hidden) strip as its parent unless it is removed from it first.
 			var items = table.GetMainMenuItems();
+			foreach (var item in items)
+				item.Owner.Items.Remove(item);
 			_menu.Items.AddRange(items);
 			table.Disposed += (s, e) => Array.ForEach(items, _menu.Items.Remove);
 			return table;
-		}) { TabIndex = 1 };
+		});
 
 		private ICommand savedSimulationsPageCommand() => new OpenTabPageCommand(TabbedGroups, Resources.SavedSimulationsPage, () =>
 		{

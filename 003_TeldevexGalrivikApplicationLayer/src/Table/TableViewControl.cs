@@ -296,13 +296,18 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
                     numRowsPerResult[i] = 1;
             }
 
+            // The number of table columns (grid rows) of each column: species class data has one per
+            // class, a TerminalValue column none.
+            var rowsOfColumn = new Dictionary<ColumnHandler, int>();
             foreach (ColumnHandler prop in _columns)
             {
                 // TerminalValue is skipped both here and when filling rows, so header and data
                 // columns stay in step.
                 if (prop.Property != typeof(ValueData).GetProperty("TerminalValue"))
                 {
+                    int count = res.Columns.Count;
                     prop.AddColumnHeader(res.Columns, _project, t);
+                    rowsOfColumn[prop] = res.Columns.Count - count;
                 }
             }
 
@@ -394,8 +399,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
             // Set tooltip values and row texts
             int rowCounter = 0;
-            // Rows follow _columns in order. This only holds while no row is skipped, because
-            // TerminalValue rows are left out of the transposed table.
+            // Rows follow _columns in order, each column's rows in a block.
             for (int i = 0; i < _columns.Count; ++i)
             {
                 var column = _columns[i];
@@ -412,13 +416,18 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
                 UnitAttribute unitAttribute = (UnitAttribute)System.Attribute.GetCustomAttribute(column.Property, typeof(UnitAttribute));
                 string unit = (unitAttribute == null) ? "" : "(" + unitAttribute.Description + ")";
 
-                if (descriptionAttribute != null || unitAttribute != null || !string.IsNullOrEmpty(stdregAlias))
-                    dataGridView1.Rows[rowCounter].Cells[1].ToolTipText = string.Join(" ", new[] { stdregAlias, description, unit });
+                rowsOfColumn.TryGetValue(column, out int rows);
+                for (int row = 0; row < rows; row++, rowCounter++)
+                {
+                    if (descriptionAttribute != null || unitAttribute != null || !string.IsNullOrEmpty(stdregAlias))
+                        dataGridView1.Rows[rowCounter].Cells[1].ToolTipText = string.Join(" ", new[] { stdregAlias, description, unit });
 
-                // Text
-                dataGridView1.Rows[rowCounter].Cells[0].Value = column.ResultTypeName;
-                dataGridView1.Rows[rowCounter].Cells[1].Value = column.Name;
-                dataGridView1.Rows[rowCounter++].Cells[2].Value = (unitAttribute == null) ? "" : (string)unitAttribute.Description;
+                    // Text; the rows of a column of several keep their names from the table
+                    dataGridView1.Rows[rowCounter].Cells[0].Value = column.ResultTypeName;
+                    if (rows == 1)
+                        dataGridView1.Rows[rowCounter].Cells[1].Value = column.Name;
+                    dataGridView1.Rows[rowCounter].Cells[2].Value = (unitAttribute == null) ? "" : (string)unitAttribute.Description;
+                }
             }
 
 
