@@ -49,7 +49,10 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
             // Any entry that is missing or no longer resolves yields null, and the caller skips
             // that column.
             if (assembly.Length == 0 || type.Length == 0 || property.Length == 0) return null;
-			Assembly asm = Assembly.Load(assembly);
+			// Assembly.Load throws, rather than returning null, for an assembly that is not found.
+			Assembly asm;
+			try { asm = Assembly.Load(assembly); }
+			catch (System.IO.IOException) { return null; }
 			if (asm == null) return null;
 			System.Type t = asm.GetType(type, false);
 			if (t == null) return null;

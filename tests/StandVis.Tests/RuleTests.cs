@@ -1,0 +1,87 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Teldevex.Galrivik.ApplicationLayer.StandVis.Table;
+using Teldevex.Galrivik.BaseLayer.ConfigurationHandling;
+using Teldevex.Galrivik.BaseLayer.Services;
+using Teldevex.Galrivik.DomainLayer.CommonForestModels;
+using Teldevex.Galrivik.DomainLayer.Forest;
+using Teldevex.Galrivik.DomainLayer.ProjectHandling;
+using Teldevex.Galrivik.DomainLayer.StandVis.TreatmentHandling;
+using Teldevex.Galrivik.DomainLayer.TreatmentModel;
+using Xunit;
+using static StandVis.Tests.JobTests;
+
+namespace StandVis.Tests
+{
+	public class RuleTests : IDisposable
+	{
+		private readonly string _file = Path.GetTempFileName();
+		private readonly Project _project;
+		private readonly TreatmentManager _manager = new TreatmentManager();
+
+		public RuleTests()
+		{
+			startServices();
+			_project = Service<ProjectService>.Get().NewProject("rules");
+			_project.RemoveItem(_project.GetItem<ForestData>());
+			_project.AddItem(ForestFileReader.Read(new StringReader(JobTests.Forest)));
+			Service<ProjectService>.Get().SetActiveProject(_project);
+			_manager.SetTreatmentUnit(_project.GetItem<ForestData>().TreatmentUnits[0], _project);
+		}
+
+		public void Dispose() => File.Delete(_file);
+
+		[Fact]
+		public void StoredColumnsReadBackAndThoseThatNoLongerResolveAreSkipped()
+		{
+			var store = new Configuration(_file).GetStore("TableColumns");
+			int count = 0;
+			column(typeof(StandData), "VolumePerSpecies", TreatmentUnitResultType.AFTER_TREATMENT, SpeciesGroupCode.Spruce).SaveColumn(store, ref count);
+			column(typeof(StandData), "Volume", TreatmentUnitResultType.BEFORE_TREATMENT).SaveColumn(store, ref count);
+			Assert.Equal("Stand.Volume per species AFTER_TREATMENT Spruce", ColumnHandler.Factory(store, 0).FullName);
+
+			// A species left at an index by an earlier save is ignored by a column without species.
+			store.SetString("ColumnSpecies1", "Pine");
+			Assert.Null(ColumnHandler.Factory(store, 1).Species);
+			// A value per species needs its species.
+			store.SetString("ColumnSpecies0", "");
+			Assert.Null(ColumnHandler.Factory(store, 0));
+			store.SetString("ColumnProperty1", "Gone");
+			Assert.Null(ColumnHandler.Factory(store, 1));
+			store.SetString("ColumnAssembly1", "Teldevex.Galrivik.Gone, Version=1.0.0.0, Culture=neutral, PublicKeyToken=null");
+			Assert.Null(ColumnHandler.Factory(store, 1));
+		}
+
+		[Fact]
+		public void ThinningsOfOnePeriodGetARowEachWithTheStandBeforeInTheFirst()
+		{
+			setColumns(column(typeof(StandData), "NoOfStems", TreatmentUnitResultType.BEFORE_TREATMENT), column(typeof(ThinningData), "RemovedStems", TreatmentUnitResultType.TREATMENT));
+			using (var table = new TableViewControl(_manager))
+			{
+				_manager.Thin(0.5);
+				_manager.Thin(0.5);
+				var grid = find<DataGridView>(table);
+				Assert.Equal(new[] { "Result type", "Variable", "Unit", "Period 0  [0] ", "Period 0  [1] " }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
+				Assert.Equal(new object[] { "Stand", "Stems BEFORE_TREATMENT", "st/ha", "150", "" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+				Assert.Equal(new object[] { "Thinning", "Removed stems", "st/ha", "75", "38" }, grid.Rows[1].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+			}
+		}
+
+		[Fact]
+		public void BackWithoutStepsDoesNothingAndAProgramSkipsThinningsOfPassedPeriods()
+		{
+			Assert.False(_manager.Back());
+			_manager.NextPeriod();
+			_manager.NextPeriod();
+
+			_manager.ApplyTreatmentProgram(new[] { new TreatmentData { Period = 1, Share = 0.5 }, new TreatmentData { Period = 3, Share = 0.2 } });
+
+			var unit = _manager.TreatmentUnit;
+			Assert.Equal(3, unit.CurrentPeriod);
+			Assert.Equal(new[] { 0, 0, 0, 1 }, unit.Results.Select(r => r.Treatment(typeof(ThinningData)).Length));
+			Assert.Equal(120, unit.Trees.Sum(t => t.Stems), 6);
+		}
+	}
+}
