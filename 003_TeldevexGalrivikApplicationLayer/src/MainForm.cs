@@ -51,7 +51,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 				new ToolStripMenuItem("&Save simulation", null, (s, e) => withUnit(() => _treatmentManager.SaveSimulation((Project)Project))));
 			var tools = new ToolStripMenuItem("T&ools", null,
 				new ToolStripMenuItem("Change &max periods...", null, (s, e) => ExecuteCommand(new ChangeMaxPeriodsCommand(Project, _treatmentManager))),
-				new ToolStripMenuItem("&Species classes...", null, (s, e) => ExecuteCommand(new Commands.OpenSpeciesClassEditorCommand((Project)Project, _visualForestManager))),
+				new ToolStripMenuItem("&Species classes...", null, (s, e) => editSpeciesClasses()),
 				new ToolStripMenuItem("Save &tree list...", null, (s, e) => withUnit(saveTreeList)));
 			_menu.Items.AddRange(new ToolStripItem[] { view, treatment, tools });
 			Controls.Add(_menu);
@@ -126,6 +126,13 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 
 		private ICommand areaSelectionCommand() =>
 			new OpenContentPageCommand(DockingManager, AreaSelectionTitle, State.DockRight, () => _projectAreaControl);
+
+		private void editSpeciesClasses()
+		{
+			ExecuteCommand(new Commands.OpenSpeciesClassEditorCommand((Project)Project, _visualForestManager));
+			// The table's species class rows take the classes as they are now.
+			(DockingHelper.FindTabPage(TabbedGroups, Resources.TablePageName)?.Control as TableViewControl)?.ReloadData();
+		}
 
 		private void saveTreeList()
 		{

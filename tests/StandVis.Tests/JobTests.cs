@@ -241,6 +241,7 @@ namespace StandVis.Tests
 				d.Grid.Rows.RemoveAt(1);
 				press(d, "OK");
 			}));
+			Assert.Equal(Math.Round(PineVolume + BirchVolume, 3), cell("Conifers Volume BEFORE_TREATMENT", 0));
 			click("Next period");
 
 			Assert.Equal(Math.Round((PineVolume + BirchVolume) * PeriodGrowth, 3), cell("Conifers Volume BEFORE_TREATMENT", 1));
