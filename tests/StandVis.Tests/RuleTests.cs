@@ -34,6 +34,25 @@ namespace StandVis.Tests
 		public void Dispose() => File.Delete(_file);
 
 		[Fact]
+		public void MainShowsTheMainFormUntilItClosesAndThenSavesTheSettings()
+		{
+			var start = DateTime.UtcNow.AddSeconds(-1);
+			EventHandler idle = null;
+			idle = (s, e) =>
+			{
+				var form = Application.OpenForms.OfType<Teldevex.Galrivik.ApplicationLayer.StandVis.MainForm>().FirstOrDefault(f => f.Visible);
+				if (form == null)
+					return;
+				Application.Idle -= idle;
+				Assert.Equal("StandVis", form.Text);
+				form.Close();
+			};
+			Application.Idle += idle;
+			typeof(Teldevex.Galrivik.ApplicationLayer.StandVis.MainForm).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+			Assert.True(File.GetLastWriteTimeUtc(Configuration.Instance.FilePath) >= start);
+		}
+
+		[Fact]
 		public void StoredColumnsReadBackAndThoseThatNoLongerResolveAreSkipped()
 		{
 			var store = new Configuration(_file).GetStore("TableColumns");
