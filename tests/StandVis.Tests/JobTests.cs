@@ -283,6 +283,13 @@ namespace StandVis.Tests
 			click("Next period");
 			click("Save simulation");
 
+			// The simulation, its thinnings and its unit are kept in the project file.
+			_project.Save(Path.Combine(_dir, "p.gproj"));
+			var loaded = Project.Load(Path.Combine(_dir, "p.gproj"));
+			var simulation = loaded.GetItem<ResultStore>().Simulations.Single();
+			Assert.Equal(new[] { 1 }, simulation.Treatments.Select(t => t.Period));
+			Assert.Equal(loaded.GetItem<ForestData>().TreatmentUnits[0].OriginalTreatmentUnitGuid, simulation.TreatmentUnitGuid);
+
 			var saved = find<SavedSimulationViewControl>(_form);
 			var list = find<ResultListControl>(saved);
 			Assert.Equal(new object[] { "U1 1" }, list.Grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
