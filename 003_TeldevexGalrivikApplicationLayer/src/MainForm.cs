@@ -38,6 +38,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 		{
 			Text = "StandVis";
 			SelectArea = true;
+			AllowPricelist = true;
 			_visualForestManager = new VisualForestManager(_treatmentManager);
 			var view = new ToolStripMenuItem("&View", null,
 				new ToolStripMenuItem(Resources.TablePageName, null, (s, e) => ExecuteCommand(tablePageCommand())),
