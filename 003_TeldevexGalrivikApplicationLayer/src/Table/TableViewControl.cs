@@ -58,6 +58,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
         protected override void Dispose(bool disposing)
         {
+            if (_projectService != null)
+                _projectService.ActiveProjectChanged -= new EventHandler(_projectService_ActiveProjectChanged);
             if (_treatmentManager != null)
             {
                 _treatmentManager.TreatmentUnitChanged -= new EventHandler<TreatmentManager.TreatmentUnitEventArgs>(manager_TreatmentUnitChanged);
@@ -248,9 +250,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
                 foreach (ColumnHandler prop in _columns)
                 {
-                    if ((prop.TreatmentUnitResultType == TreatmentUnitResultType.Current && result.ContainsBefore(prop.Property.DeclaringType))
-                        || (prop.TreatmentUnitResultType == TreatmentUnitResultType.After && result.ContainsAfter(prop.Property.DeclaringType))
-                        || (prop.TreatmentUnitResultType == TreatmentUnitResultType.Treatment && result.ContainsTreatment(prop.Property.DeclaringType)))
+                    if ((prop.TreatmentUnitResultType == TreatmentUnitResultType.BEFORE_TREATMENT && result.ContainsBefore(prop.Property.DeclaringType))
+                        || (prop.TreatmentUnitResultType == TreatmentUnitResultType.AFTER_TREATMENT && result.ContainsAfter(prop.Property.DeclaringType))
+                        || (prop.TreatmentUnitResultType == TreatmentUnitResultType.TREATMENT && result.ContainsTreatment(prop.Property.DeclaringType)))
                     {
                         Forest.TreatmentUnitResultAttribute attr = (Forest.TreatmentUnitResultAttribute)Attribute.GetCustomAttribute(prop.Property.DeclaringType, typeof(Forest.TreatmentUnitResultAttribute));
                         if (attr != null)
@@ -294,13 +296,18 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
                     numRowsPerResult[i] = 1;
             }
 
+            // The number of table columns (grid rows) of each column: species class data has one per
+            // class, a TerminalValue column none.
+            var rowsOfColumn = new Dictionary<ColumnHandler, int>();
             foreach (ColumnHandler prop in _columns)
             {
                 // TerminalValue is skipped both here and when filling rows, so header and data
                 // columns stay in step.
                 if (prop.Property != typeof(ValueData).GetProperty("TerminalValue"))
                 {
+                    int count = res.Columns.Count;
                     prop.AddColumnHeader(res.Columns, _project, t);
+                    rowsOfColumn[prop] = res.Columns.Count - count;
                 }
             }
 
@@ -392,8 +399,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
             // Set tooltip values and row texts
             int rowCounter = 0;
-            // Rows follow _columns in order. This only holds while no row is skipped, because
-            // TerminalValue rows are left out of the transposed table.
+            // Rows follow _columns in order, each column's rows in a block.
             for (int i = 0; i < _columns.Count; ++i)
             {
                 var column = _columns[i];
@@ -410,13 +416,18 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
                 UnitAttribute unitAttribute = (UnitAttribute)System.Attribute.GetCustomAttribute(column.Property, typeof(UnitAttribute));
                 string unit = (unitAttribute == null) ? "" : "(" + unitAttribute.Description + ")";
 
-                if (descriptionAttribute != null || unitAttribute != null || !string.IsNullOrEmpty(stdregAlias))
-                    dataGridView1.Rows[rowCounter].Cells[1].ToolTipText = string.Join(" ", new[] { stdregAlias, description, unit });
+                rowsOfColumn.TryGetValue(column, out int rows);
+                for (int row = 0; row < rows; row++, rowCounter++)
+                {
+                    if (descriptionAttribute != null || unitAttribute != null || !string.IsNullOrEmpty(stdregAlias))
+                        dataGridView1.Rows[rowCounter].Cells[1].ToolTipText = string.Join(" ", new[] { stdregAlias, description, unit });
 
-                // Text
-                dataGridView1.Rows[rowCounter].Cells[0].Value = column.ResultTypeName;
-                dataGridView1.Rows[rowCounter].Cells[1].Value = column.Name;
-                dataGridView1.Rows[rowCounter++].Cells[2].Value = (unitAttribute == null) ? "" : (string)unitAttribute.Description;
+                    // Text; the rows of a column of several keep their names from the table
+                    dataGridView1.Rows[rowCounter].Cells[0].Value = column.ResultTypeName;
+                    if (rows == 1)
+                        dataGridView1.Rows[rowCounter].Cells[1].Value = column.Name;
+                    dataGridView1.Rows[rowCounter].Cells[2].Value = (unitAttribute == null) ? "" : (string)unitAttribute.Description;
+                }
             }
 
 
@@ -541,6 +552,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
         private void _projectService_ActiveProjectChanged(object sender, EventArgs e)
         {
+            // A page closed during this same change is disposed and has nothing to reload.
+            if (IsDisposed)
+                return;
             SetProject((Project)_projectService.ActiveProject);
             ReloadData();
         }
