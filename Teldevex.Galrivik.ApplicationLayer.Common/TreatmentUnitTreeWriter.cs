@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using Teldevex.Galrivik.DomainLayer.Forest;
 
 namespace Teldevex.Galrivik.ApplicationLayer.Common

@@ -25,7 +25,6 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 	/// </summary>
 	public class MainForm : ExtendedMainForm
 	{
-		private const string AreaSelectionTitle = "Area Selection";
 		private const double ThinningShare = 0.3;
 
 		private readonly TreatmentManager _treatmentManager = new TreatmentManager();
@@ -43,7 +42,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 			var view = new ToolStripMenuItem("&View", null,
 				new ToolStripMenuItem(Resources.TablePageName, null, (s, e) => ExecuteCommand(tablePageCommand())),
 				new ToolStripMenuItem(Resources.SavedSimulationsPage, null, (s, e) => ExecuteCommand(savedSimulationsPageCommand())),
-				new ToolStripMenuItem(AreaSelectionTitle, null, (s, e) => ExecuteCommand(areaSelectionCommand())));
+				new ToolStripMenuItem(Resources.AnalysisAreaPageName, null, (s, e) => ExecuteCommand(areaSelectionCommand())));
 			var treatment = new ToolStripMenuItem("&Treatment", null,
 				new ToolStripMenuItem("&Next period", null, (s, e) => withUnit(() => { if (!_treatmentManager.NextPeriod()) updateStatus("The planning horizon is reached (Tools > Change max periods).", 0); }), Keys.Control | Keys.Right),
 				new ToolStripMenuItem($"&Thin ({ThinningShare:P0} of the stems)", null, (s, e) => withUnit(() => _treatmentManager.Thin(ThinningShare)), Keys.Control | Keys.T),
@@ -84,7 +83,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 
 		protected override void addCustomContent(WindowContent wcBottom)
 		{
-			DockingManager.AddContentWithState(DockingHelper.GetContent(AreaSelectionTitle, _projectAreaControl, DockingManager), State.DockRight).Width = 250;
+			DockingManager.AddContentWithState(DockingHelper.GetContent(Resources.AnalysisAreaPageName, _projectAreaControl, DockingManager), State.DockRight).Width = 250;
 		}
 
 		protected override void AnalysisAreaChanged()
@@ -126,7 +125,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 		});
 
 		private ICommand areaSelectionCommand() =>
-			new OpenContentPageCommand(DockingManager, AreaSelectionTitle, State.DockRight, () => _projectAreaControl);
+			new OpenContentPageCommand(DockingManager, Resources.AnalysisAreaPageName, State.DockRight, () => _projectAreaControl);
 
 		private void editSpeciesClasses()
 		{

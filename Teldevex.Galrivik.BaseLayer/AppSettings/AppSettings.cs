@@ -1,4 +1,3 @@
-using System;
 using System.ComponentModel;
 using System.IO;
 using Teldevex.Galrivik.BaseLayer.ConfigurationHandling;

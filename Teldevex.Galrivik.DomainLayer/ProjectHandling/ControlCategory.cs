@@ -12,15 +12,9 @@ namespace Teldevex.Galrivik.DomainLayer.ProjectHandling
 	{
 		private readonly Project _project;
 
-		private ControlCategory(Project project, ControlCategoryType type)
-		{
-			_project = project;
-			Type = type;
-		}
+		private ControlCategory(Project project) => _project = project;
 
-		public ControlCategoryType Type { get; }
-
-		public static ControlCategory GetDefault(Project project, ControlCategoryType type) => new ControlCategory(project, type);
+		public static ControlCategory GetDefault(Project project, ControlCategoryType type) => new ControlCategory(project);
 
 		/// <summary>
 		/// The project's control table of that type; with create, one is added when it has none.

@@ -231,6 +231,24 @@ namespace PlanBeslut.Tests
 		}
 
 		[Fact]
+		public void CriteriaAreAddedRenamedAndRemovedInTheCriteriaView()
+		{
+			var model = open(threePlans());
+			var editor = view<CriteriaEditor>();
+			int changes = 0;
+			editor.NodeConfigurationChanged += (s, e) => changes++;
+			var tree = find<TreeView>(editor);
+			tree.SelectedNode = tree.Nodes[0];
+			editor.AddCriterion("Jobs");
+			editor.RenameSelected("Employment");
+			Assert.Equal("Employment", model.Root.Children.Single().Name);
+
+			editor.RemoveSelected();
+			Assert.Empty(model.Root.Children);
+			Assert.Equal(3, changes);
+		}
+
+		[Fact]
 		public void TwoStakeholdersScoreTheThreePlansByTheirWeights()
 		{
 			open(threePlans());
@@ -308,7 +326,11 @@ namespace PlanBeslut.Tests
 			click("_fetchUserWeightsToolStripMenuItem");
 
 			Assert.Equal(new[] { 0.25, 0.75, 0.4583 }, results()["Anna"]);
-			Assert.Contains("Anna", find<ListBox>(view<StakeholderEditor>()).Items.Cast<IStakeholder>().Select(s => s.Name));
+			var list = find<ListBox>(view<StakeholderEditor>());
+			list.SelectedItem = list.Items.Cast<IStakeholder>().Single(s => s.Name == "Anna");
+			view<StakeholderEditor>().ViewSelected();
+			var online = (WeightAssignOnlineUser)pages.Single(p => p.Title == "Anna").Control;
+			Assert.Equal(new[] { "Economy 1", "Ecology 3" }, find<ListView>(online).Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[1].Text));
 			click("_fetchUserWeightsToolStripMenuItem");
 			Assert.Single(model.TemporaryStakeholders);
 		}

@@ -169,7 +169,7 @@ namespace Teldevex.Galrivik.DomainLayer.Mcda.UI
 	/// </summary>
 	public class EvaluatedResultsControl : UserControl
 	{
-		private readonly DataGridView _grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, RowHeadersVisible = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells };
+		private readonly DataGridView _grid = RegionalFramework.UI.ProjectPage.NewGrid();
 
 		/// <param name="context">The web database; the online users' weights come into the model by its fetch.</param>
 		public EvaluatedResultsControl(PlanEvalDbContext context)

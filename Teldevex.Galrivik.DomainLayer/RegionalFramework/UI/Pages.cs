@@ -49,7 +49,7 @@ namespace Teldevex.Galrivik.DomainLayer.RegionalFramework.UI
 
 		private void projectChanged(object sender, PropertyChangedEventArgs e) => RefreshPage();
 
-		protected static DataGridView NewGrid() =>
+		protected internal static DataGridView NewGrid() =>
 			new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, RowHeadersVisible = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells };
 
 		protected static void Fill(DataGridView grid, string[] columns, object[][] rows)
@@ -338,7 +338,6 @@ namespace Teldevex.Galrivik.DomainLayer.ResultHandling.UI
 			_grid.SelectionChanged += (s, e) => SelectionChanged?.Invoke(this, EventArgs.Empty);
 			_toolbar.Items.Add("Delete", null, (s, e) => DeleteSelected());
 			_toolbar.Items.Add("View selected row", null, (s, e) => viewSelectedRow());
-			_grid.CellDoubleClick += (s, e) => viewSelectedRow();
 			_type.SelectedIndexChanged += (s, e) => ResultType = (ResultType)_type.SelectedItem;
 			Controls.Add(_grid);
 			Controls.Add(_type);
@@ -348,7 +347,7 @@ namespace Teldevex.Galrivik.DomainLayer.ResultHandling.UI
 		public event EventHandler SelectionChanged;
 
 		/// <summary>
-		/// Raised by the toolbar's View selected row, or a double click, with the selected simulation.
+		/// Raised by the toolbar's View selected row with the selected simulation.
 		/// </summary>
 		public event EventHandler<ResultHeaderEventArgs> ViewSelectedRow;
 

@@ -10,7 +10,7 @@ namespace Teldevex.Galrivik.DomainLayer.ResultHandling.UI
 	/// </summary>
 	public class AlternativeViewerControl : UserControl
 	{
-		private readonly DataGridView _grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, RowHeadersVisible = false, AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.AllCells };
+		private readonly DataGridView _grid = RegionalFramework.UI.ProjectPage.NewGrid();
 
 		public AlternativeViewerControl()
 		{

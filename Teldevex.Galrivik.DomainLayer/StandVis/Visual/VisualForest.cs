@@ -23,10 +23,6 @@ namespace Teldevex.Galrivik.DomainLayer.StandVis.Visual
 
 		public VisualForest VisualForest { get; private set; }
 
-		public bool HasTreatmentUnit => VisualForest != null;
-
-		public PolygonBoundary CurrentPolygonBoundary() => VisualForest?.PolygonBoundary;
-
 		/// <summary>
 		/// Makes the visual forest of the unit as it is now.
 		/// </summary>
