@@ -22,6 +22,12 @@ namespace Teldevex.Galrivik.DomainLayer
 			}
 		}
 
+		public static void Fields(string[] f, int count, int lineNo)
+		{
+			if (f.Length != count)
+				throw Error(lineNo, $"a {f[0]} line has {count} fields, this one {f.Length}");
+		}
+
 		public static InvalidDataException Error(int lineNo, string message) =>
 			new InvalidDataException($"Line {lineNo}: {message}.");
 	}

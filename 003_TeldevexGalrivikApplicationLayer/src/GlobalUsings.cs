@@ -1,9 +1,12 @@
-// LocalizationHelper is used without its namespace, and the table names the domain layer's Forest namespace
-// by its last part.
+// LocalizationHelper is used without its namespace, the table names the domain layer's Forest namespace
+// by its last part, and the diagram selection calls a tab group a Group.
 global using MultiLang;
 global using Forest = Teldevex.Galrivik.DomainLayer.Forest;
+global using Group = Crownwood.DotNetMagic.Controls.TabGroupBase;
 
-// Namespaces that the commands import but use nothing of.
+// Namespaces that the commands and the diagram import but use nothing of.
 namespace Teldevex.Galrivik.BaseLayer.Graphics { }
+namespace Teldevex.Galrivik.BaseLayer.Localizations { }
+namespace Teldevex.Galrivik.DomainLayer.Localizations { }
 namespace Teldevex.Galrivik.BaseLayer.Modules { }
 namespace Teldevex.Galrivik.BaseLayer.PropertyGridElements { }

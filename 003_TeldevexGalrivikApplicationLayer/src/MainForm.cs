@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Crownwood.DotNetMagic.Docking;
 using Teldevex.Galrivik.ApplicationLayer.Common;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.Commands;
+using Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.ProjectHandling;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.Properties;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.Table;
@@ -31,6 +32,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 		private readonly VisualForestManager _visualForestManager;
 		private readonly MenuStrip _menu = new MenuStrip();
 		private ProjectAreaControl _projectAreaControl;
+		private DiagramSelection _diagramSelection;
 		private string _treeListFolder;
 
 		public MainForm()
@@ -42,6 +44,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 			var view = new ToolStripMenuItem("&View", null,
 				new ToolStripMenuItem(Resources.TablePageName, null, (s, e) => ExecuteCommand(tablePageCommand())),
 				new ToolStripMenuItem(Resources.SavedSimulationsPage, null, (s, e) => ExecuteCommand(savedSimulationsPageCommand())),
+				new ToolStripMenuItem("&Diagrams...", null, (s, e) => showDiagramSelection()),
 				new ToolStripMenuItem(Resources.AnalysisAreaPageName, null, (s, e) => ExecuteCommand(areaSelectionCommand())));
 			var treatment = new ToolStripMenuItem("&Treatment", null,
 				new ToolStripMenuItem("&Next period", null, (s, e) => withUnit(() => { if (!_treatmentManager.NextPeriod()) updateStatus("The planning horizon is reached (Tools > Change max periods).", 0); }), Keys.Control | Keys.Right),
@@ -126,6 +129,17 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 
 		private ICommand areaSelectionCommand() =>
 			new OpenContentPageCommand(DockingManager, Resources.AnalysisAreaPageName, State.DockRight, () => _projectAreaControl);
+
+		/// <summary>
+		/// Shows the diagram selection beside the main window; the diagrams chosen there open as pages.
+		/// </summary>
+		private void showDiagramSelection()
+		{
+			if (_diagramSelection == null || _diagramSelection.IsDisposed)
+				_diagramSelection = new DiagramSelection(_treatmentManager, TabbedGroups);
+			_diagramSelection.Show(this);
+			_diagramSelection.Activate();
+		}
 
 		private void editSpeciesClasses()
 		{

@@ -46,5 +46,28 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 		[XmlAttribute] public double Diameter { get; set; }
 		[XmlAttribute] public double Height { get; set; }
 		[XmlAttribute] public int Age { get; set; }
+
+		// A tree record's values in each period of a treatment unit (TreatmentUnit.PredictionUnits).
+		[XmlIgnore] public TreeCategory[] TreeCategoryArray { get; set; }
+		[XmlIgnore] public double[] StemsArray { get; set; }
+
+		/// <summary>
+		/// The volume of one stem, in dm³.
+		/// </summary>
+		[XmlIgnore] public double[] VolumeArray { get; set; }
+		[XmlIgnore] public double[] DiameterArray { get; set; }
+		[XmlIgnore] public double[] HeightArray { get; set; }
+		[XmlIgnore] public double[] AgeTotalArray { get; set; }
+	}
+
+	/// <summary>
+	/// Tree records that share a tree expansion factor (the trees a hectare each stem of a record
+	/// stands for) and a weight (the share of its treatment unit that the prediction unit covers).
+	/// </summary>
+	public class PredictionUnit
+	{
+		public List<Tree> Trees { get; set; } = new List<Tree>();
+		public double TreeExpansionFactor { get; set; } = 1;
+		public double Weight { get; set; } = 1;
 	}
 }

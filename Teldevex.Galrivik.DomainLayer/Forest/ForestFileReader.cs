@@ -29,7 +29,7 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 				string table = f[0].ToLowerInvariant();
 				if (table == "unit")
 				{
-					fields(f, 4, lineNo);
+					TableFileReader.Fields(f, 4, lineNo);
 					if (forest.TreatmentUnits.Any(u => u.Id == f[1]))
 						throw error(lineNo, $"treatment unit '{f[1]}' appears twice");
 					unit = new TreatmentUnit { Id = f[1], Hectares = number(f[3], lineNo) };
@@ -44,7 +44,7 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 				}
 				else if (table == "tree")
 				{
-					fields(f, 6, lineNo);
+					TableFileReader.Fields(f, 6, lineNo);
 					if (unit == null)
 						throw error(lineNo, "a tree comes before the first unit");
 					if (!Enum.TryParse(f[1], true, out SpeciesGroupCode species) || !Enum.IsDefined(typeof(SpeciesGroupCode), species))
@@ -64,12 +64,6 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 					forest.Tables.Add(table);
 			}
 			return forest;
-		}
-
-		private static void fields(string[] f, int count, int lineNo)
-		{
-			if (f.Length != count)
-				throw error(lineNo, $"a {f[0]} line has {count} fields, this one {f.Length}");
 		}
 
 		private static double number(string s, int lineNo)

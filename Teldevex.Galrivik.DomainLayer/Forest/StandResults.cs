@@ -16,7 +16,11 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 	{
 		TREATMENT,
 		BEFORE_TREATMENT,
-		AFTER_TREATMENT
+		AFTER_TREATMENT,
+		/// <summary>
+		/// A tree record's own values through the periods (class diagrams).
+		/// </summary>
+		Tree
 	}
 
 	public class ResultCollection
@@ -60,6 +64,11 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 		public TreatmentUnit TreatmentUnit { get; }
 		public int Period { get; }
 
+		/// <summary>
+		/// The unit's trees as the period leaves them, after its treatments.
+		/// </summary>
+		public List<Tree> Trees { get; set; }
+
 		public object[] Before(Type type) => get(TreatmentUnitResultType.BEFORE_TREATMENT, type);
 		public object[] After(Type type) => get(TreatmentUnitResultType.AFTER_TREATMENT, type);
 		public object[] Treatment(Type type) => get(TreatmentUnitResultType.TREATMENT, type);
@@ -81,7 +90,7 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 		/// </summary>
 		public Result Copy(Func<Type, bool> keep)
 		{
-			var copy = new Result(TreatmentUnit, Period);
+			var copy = new Result(TreatmentUnit, Period) { Trees = Trees };
 			foreach (var phase in _phases)
 				foreach (var data in phase.Value.Where(d => keep(d.Key)))
 					copy._phases[phase.Key][data.Key] = data.Value;
@@ -211,6 +220,41 @@ namespace Teldevex.Galrivik.DomainLayer.Forest
 		[XmlIgnore] public SiteData SiteData => new SiteData { Hectares = Hectares };
 		[XmlIgnore] public StandObjectData StandObjectData => new StandObjectData { Id = Id };
 		[XmlIgnore] public StandRegisterColumnAlias StandRegisterColumnAlias { get; } = new StandRegisterColumnAlias();
+
+		/// <summary>
+		/// The unit's tree records through its periods so far, as one prediction unit of the whole unit
+		/// (values per hectare). The stems of a tree class that a period's thinning removes are a record of
+		/// their own, a stub from that period on.
+		/// </summary>
+		[XmlIgnore] public IEnumerable<PredictionUnit> PredictionUnits
+		{
+			get
+			{
+				var periods = Results.Select(r => r.Trees).ToList();
+				var records = new List<Tree>();
+				for (int i = 0; i < (periods.Count > 0 ? periods[0].Count : 0); i++)
+				{
+					var states = periods.Select(trees => trees[i]).ToList();
+					for (int last = 0; last < periods.Count; last++)
+					{
+						double stems = states[last].Stems - (last + 1 < periods.Count ? states[last + 1].Stems : 0);
+						if (stems > 0)
+							records.Add(new Tree
+							{
+								SpeciesGroup = states[0].SpeciesGroup,
+								Stems = stems,
+								TreeCategoryArray = states.Select((t, p) => p <= last ? TreeCategory.Living : TreeCategory.STUB).ToArray(),
+								StemsArray = states.Select(t => stems).ToArray(),
+								VolumeArray = states.Select(t => KeyFigures.StemVolume(t) * 1000).ToArray(),
+								DiameterArray = states.Select(t => t.Diameter).ToArray(),
+								HeightArray = states.Select(t => t.Height).ToArray(),
+								AgeTotalArray = states.Select(t => (double)t.Age).ToArray()
+							});
+					}
+				}
+				return new[] { new PredictionUnit { Trees = records } };
+			}
+		}
 
 		/// <summary>
 		/// Copies of the results with the objects of the given classes.

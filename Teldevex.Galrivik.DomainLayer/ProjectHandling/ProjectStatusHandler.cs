@@ -31,6 +31,11 @@ namespace Teldevex.Galrivik.DomainLayer.ProjectHandling
 		public static bool ProjectNotNull(IProject project) => project != null;
 
 		/// <summary>
+		/// The project's analysis area holds a treatment unit.
+		/// </summary>
+		public static bool ProjectHasTreatmentUnit(IProject project) => project?.GetItem<AnalysisArea>()?.GetTreatmentUnitCount(1) == 1;
+
+		/// <summary>
 		/// The project has a forest with treatment units, and areas.
 		/// </summary>
 		public static bool ProjectHasTargetAndAreas(IProject project) =>

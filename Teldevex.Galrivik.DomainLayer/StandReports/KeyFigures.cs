@@ -14,9 +14,14 @@ namespace Teldevex.Galrivik.DomainLayer.StandReports
 		public static double BasalArea(Tree tree) => Math.PI * Math.Pow(tree.Diameter / 200, 2) * tree.Stems;
 
 		/// <summary>
-		/// Stem volume in m³/ha: basal area × height × a form factor of 0.5.
+		/// The volume of one stem in m³: its basal area × height × a form factor of 0.5.
 		/// </summary>
-		public static double Volume(Tree tree) => BasalArea(tree) * tree.Height * FormFactor;
+		public static double StemVolume(Tree tree) => Math.PI * Math.Pow(tree.Diameter / 200, 2) * tree.Height * FormFactor;
+
+		/// <summary>
+		/// Stem volume in m³/ha.
+		/// </summary>
+		public static double Volume(Tree tree) => StemVolume(tree) * tree.Stems;
 
 		public static double Volume(TreatmentUnit unit) => unit.Trees.Sum(Volume);
 	}

@@ -23,6 +23,11 @@ namespace Crownwood.DotNetMagic.Controls
 		public TabGroupLeaf ActiveLeaf { get; }
 
 		/// <summary>
+		/// The groups at the top; here the one leaf.
+		/// </summary>
+		public TabGroupSequence RootSequence => new TabGroupSequence(ActiveLeaf);
+
+		/// <summary>
 		/// Raised when another page (or none) becomes the selected one.
 		/// </summary>
 		public event PageChangeHandler PageChanged;
@@ -30,7 +35,20 @@ namespace Crownwood.DotNetMagic.Controls
 
 	public delegate void PageChangeHandler(TabbedGroups tg, TabPage tp);
 
-	public class TabGroupLeaf
+	public class TabGroupBase
+	{
+	}
+
+	public class TabGroupSequence : TabGroupBase
+	{
+		private readonly TabGroupBase[] _groups;
+
+		internal TabGroupSequence(params TabGroupBase[] groups) => _groups = groups;
+
+		public TabGroupBase this[int index] => _groups[index];
+	}
+
+	public class TabGroupLeaf : TabGroupBase
 	{
 		internal readonly TabControl TabControl = new TabControl { Dock = DockStyle.Fill };
 

@@ -21,7 +21,9 @@ using Teldevex.Galrivik.DomainLayer.ProjectHandling.ProjectWizard;
 using Teldevex.Galrivik.DomainLayer.ProjectHandling.UI;
 using Teldevex.Galrivik.DomainLayer.ResultHandling;
 using Teldevex.Galrivik.DomainLayer.ResultHandling.UI;
+using Teldevex.Galrivik.DomainLayer.Diagram;
 using Xunit;
+using ZedGraph;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -323,6 +325,132 @@ namespace StandVis.Tests
 				Assert.StartsWith("The table shows", find<TextBox>(d).Text);
 				d.Close();
 			}));
+		}
+
+		// Checks the diagrams of those names in the diagram selection (View > Diagrams...) and views them.
+		private void viewDiagrams(params string[] names)
+		{
+			click("Diagrams...");
+			var selection = Application.OpenForms.OfType<DiagramSelection>().Single();
+			var list = find<CheckedListBox>(selection);
+			foreach (string name in names)
+				list.SetItemChecked(list.Items.Cast<IDiagram>().ToList().FindIndex(d => d.Name == name), true);
+			press(selection, "View diagram");
+			Assert.Empty(list.CheckedItems);
+			selection.Close();
+		}
+
+		private GraphPane pane(string title) =>
+			find<ZedGraphControl>(find<TabControl>(_form).TabPages.Cast<TabPage>().Single(p => p.Text == title)).GraphPane;
+
+		// The points of the pane's curves (x, y rounded to a decimal), by curve label.
+		private static Dictionary<string, (double, double)[]> points(GraphPane pane) =>
+			pane.CurveList.ToDictionary(c => c.Label.Text, c => Enumerable.Range(0, c.Points.Count).Select(i => (c.Points[i].X, Math.Round(c.Points[i].Y, 1))).ToArray());
+
+		// Clicks the item of the diagram's context menu, as ZedGraph builds it when it opens.
+		private void diagramMenu(string title, params string[] path)
+		{
+			var graph = find<ZedGraphControl>(find<TabControl>(_form).TabPages.Cast<TabPage>().Single(p => p.Text == title));
+			graph.ContextMenuStrip.Show(graph, new System.Drawing.Point(10, 10));
+			var items = graph.ContextMenuStrip.Items;
+			foreach (string text in path.Take(path.Length - 1))
+				items = ((ToolStripMenuItem)item(items, text)).DropDownItems;
+			item(items, path.Last()).PerformClick();
+			graph.ContextMenuStrip.Close();
+		}
+
+		[Fact]
+		public void PeriodDiagramsShowTheTablesVolumesThroughAThinning()
+		{
+			setColumns(column(typeof(StandData), "Volume", TreatmentUnitResultType.BEFORE_TREATMENT), column(typeof(StandData), "Volume", TreatmentUnitResultType.AFTER_TREATMENT));
+			choose("U1");
+			click("Next period");
+			click("Thin (30 % of the stems)");
+			click("Next period");
+			viewDiagrams("Volume", "Volume per species class");
+			click("Next period");
+
+			// One curve, with the volume before and after the thinning at period 1.
+			var volume = points(pane("Volume"))["Volume"];
+			Assert.Equal(new[] { (0.0, cell("Volume BEFORE_TREATMENT", 0)), (1, cell("Volume BEFORE_TREATMENT", 1)), (1, cell("Volume AFTER_TREATMENT", 1)),
+				(2, cell("Volume BEFORE_TREATMENT", 2)), (3, cell("Volume BEFORE_TREATMENT", 3)) }, volume.Select(p => (p.Item1, (double?)p.Item2)));
+			Assert.Equal(Math.Round((PineVolume + BirchVolume) * Math.Pow(PeriodGrowth, 3) * 0.7, 1), volume.Last().Item2);
+
+			// A stacked bar per species class and period.
+			var classes = points(pane("Volume per species class"));
+			Assert.Equal(new[] { "Pine", "Spruce", "Broadleaves", "Other" }, classes.Keys);
+			Assert.Equal(Math.Round(PineVolume, 1), classes["Pine"][0].Item2);
+			Assert.Equal(Math.Round(BirchVolume * Math.Pow(PeriodGrowth, 3) * 0.7, 1), classes["Broadleaves"][3].Item2);
+			Assert.All(classes["Spruce"], p => Assert.Equal(0, p.Item2));
+		}
+
+		[Fact]
+		public void ClassDiagramBinsTheStemsOfAPeriodByDiameterAndMovesThroughThePeriods()
+		{
+			choose("U1");
+			click("Next period");
+			click("Thin (30 % of the stems)");
+			click("Next period");
+			viewDiagrams("Stems by diameter");
+			// Period 2: pines of 23.2 cm and birches of 11.6 cm in classes of 5 cm, 70 % of them left.
+			var stems = pane("Stems by diameter");
+			Assert.Equal("Stems by diameter, st/ha, period 2", stems.Title.Text);
+			Assert.Equal(new[] { 0, 0, 35, 0, 70, 0, 0, 0, 0, 0.0 }, points(stems)["Stems"].Select(p => p.Item2));
+			Assert.Equal("10-", stems.XAxis.Scale.TextLabels[2]);
+
+			diagramMenu("Stems by diameter", "Previous Period");
+			diagramMenu("Stems by diameter", "Previous Period");
+			Assert.Equal("Stems by diameter, st/ha, period 0", stems.Title.Text);
+			Assert.Equal(new[] { 0, 0, 50, 0, 100, 0, 0, 0, 0, 0.0 }, points(stems)["Stems"].Select(p => p.Item2));
+			diagramMenu("Stems by diameter", "Next Period");
+			Assert.Equal(new[] { 0, 0, 35, 0, 70, 0, 0, 0, 0, 0.0 }, points(stems)["Stems"].Select(p => p.Item2));
+
+			// A step goes to the unit's period.
+			click("Next period");
+			Assert.Equal("Stems by diameter, st/ha, period 3", stems.Title.Text);
+			Assert.Equal(70, points(stems)["Stems"][5].Item2);
+		}
+
+		[Fact]
+		public void SavedSeriesStayWhileTheUnitChangesAndAreShownAloneRemovedAndCleared()
+		{
+			choose("U1");
+			viewDiagrams("Volume");
+			Assert.True(dialog<CopySeriesDialog>(() => diagramMenu("Volume", "Save last data series"), d =>
+			{
+				Assert.Equal("Volume", d.SeriesName);
+				d.SeriesName = "Unthinned";
+				press(d, "OK");
+			}));
+			click("Next period");
+			var volume = pane("Volume");
+			Assert.Equal(new[] { 1, 2 }, points(volume).Values.Select(p => p.Length));
+			Assert.Equal(new[] { "Unthinned", "Volume" }, points(volume).Keys);
+
+			diagramMenu("Volume", "Show only copied data series");
+			Assert.Equal(new[] { "Unthinned" }, points(volume).Keys);
+			diagramMenu("Volume", "Show all data series");
+			Assert.Equal(new[] { "Unthinned", "Volume" }, points(volume).Keys);
+
+			Assert.True(dialog<Form>(() => diagramMenu("Volume", "Remove series", "Unthinned"), q => press(q, "Yes")));
+			Assert.Equal(new[] { "Volume" }, points(volume).Keys);
+
+			Assert.True(dialog<CopySeriesDialog>(() => diagramMenu("Volume", "Save last data series"), d => press(d, "OK")));
+			Assert.Equal(2, volume.CurveList.Count);
+			diagramMenu("Volume", "Clears all saved data series");
+			Assert.Equal(new[] { "Volume" }, points(volume).Keys);
+		}
+
+		[Fact]
+		public void DiagramTypeChangesTheCurvesToBars()
+		{
+			choose("U1");
+			viewDiagrams("Volume");
+			Assert.IsType<LineItem>(pane("Volume").CurveList.Single());
+			diagramMenu("Volume", "Diagram type", "H28");
+			// Bars don't join the columns: a bar before and one after the thinnings (none yet).
+			Assert.All(pane("Volume").CurveList, c => Assert.IsType<BarItem>(c));
+			Assert.Equal(new[] { Math.Round(PineVolume + BirchVolume, 1), 0 }, pane("Volume").CurveList.Select(c => Math.Round(c.Points[0].Y, 1)));
 		}
 
 		[Fact]

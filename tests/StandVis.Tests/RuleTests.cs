@@ -2,10 +2,13 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.Table;
+using Teldevex.Galrivik.BaseLayer;
 using Teldevex.Galrivik.BaseLayer.ConfigurationHandling;
 using Teldevex.Galrivik.BaseLayer.Services;
 using Teldevex.Galrivik.DomainLayer.CommonForestModels;
+using Teldevex.Galrivik.DomainLayer.Diagram;
 using Teldevex.Galrivik.DomainLayer.Forest;
 using Teldevex.Galrivik.DomainLayer.ProjectHandling;
 using Teldevex.Galrivik.DomainLayer.StandVis.TreatmentHandling;
@@ -86,6 +89,17 @@ namespace StandVis.Tests
 				Assert.Equal(new object[] { "Stand", "Stems BEFORE_TREATMENT", "st/ha", "150", "" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
 				Assert.Equal(new object[] { "Thinning", "Removed stems", "st/ha", "75", "38" }, grid.Rows[1].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
 			}
+		}
+
+		[Fact]
+		public void AClassDiagramRefusesAColumnOtherThanVolumeAndStemsAndADefinitionFileItsUnknownVariables()
+		{
+			var heights = DiagramManager.Read(new StringReader("classdiagram;Heights;Heights;H28;cm;m;Diameter;10;5\ncolumn;StandData;MeanHeight;BEFORE_TREATMENT;"))[0];
+			var error = Assert.Throws<GalrivikConfigurationErrorException>(() => new DiagramControl(_project, _manager, heights));
+			Assert.Equal("The column cannot be used in a classdiagram", error.Message);
+
+			var file = Assert.Throws<InvalidDataException>(() => DiagramManager.Read(new StringReader("diagram;V;V;V3DB;Period;m³\ncolumn;StandData;Gone;BEFORE_TREATMENT;")));
+			Assert.Equal("Line 2: no result variable StandData.Gone.", file.Message);
 		}
 
 		[Fact]

@@ -313,8 +313,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
                 // plotted, except in class diagrams.
                 if (Attribute.GetCustomAttribute(piY.DeclaringType, typeof(TreatmentUnitResultAttribute)) != null || _diagram.SupportsClasses())
                 {
-                    if (volumeOrHa && (yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.BeforeTreatment ||
-                                       yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.AfterTreatment))
+                    if (volumeOrHa && (yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.BEFORE_TREATMENT ||
+                                       yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.AFTER_TREATMENT))
                     {
                         // The before and after columns of one property yield a single combined
                         // curve. The second of the pair is skipped so the curve is not drawn
@@ -381,13 +381,13 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
                         double?[] pointsVolSpec = null;
                         if (!_diagram.SupportsClasses())
                         {
-                            if (volumeOrHa && (yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.BeforeTreatment ||
-                                               yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.AfterTreatment))
+                            if (volumeOrHa && (yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.BEFORE_TREATMENT ||
+                                               yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.AFTER_TREATMENT))
                             {
                                 // Handle volume species data or Ha HarvestMethod
-                                Column column = new Column(yAxisColumn, TreatmentUnitResultType.BeforeTreatment);
+                                Column column = new Column(yAxisColumn, TreatmentUnitResultType.BEFORE_TREATMENT);
                                 points = generatePeriodContent(t, column, piY, speciesGroups, i);
-                                Column column2 = new Column(yAxisColumn, TreatmentUnitResultType.AfterTreatment);
+                                Column column2 = new Column(yAxisColumn, TreatmentUnitResultType.AFTER_TREATMENT);
                                 pointsVolSpec = generatePeriodContent(t, column2, piY, speciesGroups, i);
                             } 
                             else
@@ -430,9 +430,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
             for (int y = 0; y < _results.Count; y++)
             {
                 IList data;
-                if (yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.BeforeTreatment)
+                if (yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.BEFORE_TREATMENT)
                     data = _results[y].Before(piY.DeclaringType);
-                else if (yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.AfterTreatment)
+                else if (yAxisColumn.TreatmentUnitResultType == TreatmentUnitResultType.AFTER_TREATMENT)
                     data = _results[y].After(piY.DeclaringType);
                 else
                     data = _results[y].Treatment(piY.DeclaringType);
@@ -778,8 +778,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
             if (_diagram.YAxisColumns.Count == 2 &&
                 (_diagram.ChartType == ChartType.V3DB || _diagram.ChartType == ChartType.V3D) &&
                 _diagram.YAxisColumns[0].Property == _diagram.YAxisColumns[1].Property &&
-                (_diagram.YAxisColumns[0].TreatmentUnitResultType == TreatmentUnitResultType.BeforeTreatment || _diagram.YAxisColumns[0].TreatmentUnitResultType == TreatmentUnitResultType.AfterTreatment) &&
-                (_diagram.YAxisColumns[1].TreatmentUnitResultType == TreatmentUnitResultType.BeforeTreatment || _diagram.YAxisColumns[1].TreatmentUnitResultType == TreatmentUnitResultType.AfterTreatment))
+                (_diagram.YAxisColumns[0].TreatmentUnitResultType == TreatmentUnitResultType.BEFORE_TREATMENT || _diagram.YAxisColumns[0].TreatmentUnitResultType == TreatmentUnitResultType.AFTER_TREATMENT) &&
+                (_diagram.YAxisColumns[1].TreatmentUnitResultType == TreatmentUnitResultType.BEFORE_TREATMENT || _diagram.YAxisColumns[1].TreatmentUnitResultType == TreatmentUnitResultType.AFTER_TREATMENT))
                 return true;
             if (_diagram.YAxisColumns.Count != 1)
                 return false;
@@ -928,7 +928,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
         {
             // Checks for the Excel COM registration. If it is not there, the spreadsheet menu item
             // is hidden.
-            Type Type = Type.GetTypeFromProgID("Excel.Application");
+            Type Type = null;
+            try { Type = Type.GetTypeFromProgID("Excel.Application"); }
+            catch (NotImplementedException) { } // Mono has no COM activation.
             if (Type == null)
             {
                 //Microsoft Excel is not installed

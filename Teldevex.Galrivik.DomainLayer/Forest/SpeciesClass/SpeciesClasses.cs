@@ -33,6 +33,12 @@ namespace Teldevex.Galrivik.DomainLayer.Forest.SpeciesClass
 
 		[XmlIgnore] public int NumGroups => Classes.Count;
 		[XmlIgnore] public string[] Names => Classes.Select(c => c.Name).ToArray();
+		[XmlIgnore] public Color[] Colors => Classes.Select(c => c.DrawingColor).ToArray();
+
+		/// <summary>
+		/// The index of each species group's class (by its code), -1 for one in no class.
+		/// </summary>
+		[XmlIgnore] public int[] Groups => Enum.GetValues(typeof(SpeciesGroupCode)).Cast<SpeciesGroupCode>().Select(s => Classes.FindIndex(c => c.Species.Contains(s))).ToArray();
 
 		/// <summary>
 		/// The class of a species group, or null.

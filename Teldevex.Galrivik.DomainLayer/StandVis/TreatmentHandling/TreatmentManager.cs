@@ -101,6 +101,7 @@ namespace Teldevex.Galrivik.DomainLayer.StandVis.TreatmentHandling
 			var result = unit.Results[unit.CurrentPeriod].Copy(t => true);
 			result.Set(TreatmentUnitResultType.TREATMENT, result.Treatment(typeof(ThinningData)).Concat(new object[] { thinning }).ToArray());
 			result.Set(TreatmentUnitResultType.AFTER_TREATMENT, standData());
+			result.Trees = copy(unit.Trees);
 			unit.Results[unit.CurrentPeriod] = result;
 			changed();
 		}
@@ -169,7 +170,7 @@ namespace Teldevex.Galrivik.DomainLayer.StandVis.TreatmentHandling
 
 		private Result standResult(int period)
 		{
-			var result = new Result(TreatmentUnit, period);
+			var result = new Result(TreatmentUnit, period) { Trees = copy(TreatmentUnit.Trees) };
 			result.Set(TreatmentUnitResultType.BEFORE_TREATMENT, standData());
 			return result;
 		}
