@@ -4,6 +4,5 @@ global using MultiLang;
 global using Forest = Teldevex.Galrivik.DomainLayer.Forest;
 
 // Namespaces that the commands import but use nothing of.
-namespace Teldevex.Galrivik.BaseLayer.Graphics { }
 namespace Teldevex.Galrivik.BaseLayer.Modules { }
 namespace Teldevex.Galrivik.BaseLayer.PropertyGridElements { }

@@ -8,6 +8,7 @@ using Teldevex.Galrivik.ApplicationLayer.StandVis.Commands;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.ProjectHandling;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.Properties;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.Table;
+using Teldevex.Galrivik.ApplicationLayer.StandVis.UI;
 using Teldevex.Galrivik.BaseLayer.CommandHandling;
 using Teldevex.Galrivik.BaseLayer.UICommands;
 using Teldevex.Galrivik.DomainLayer.Forest;
@@ -21,7 +22,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 {
 	/// <summary>
 	/// StandVis's main window: the treatment unit chosen in the Area Selection window is stepped
-	/// through its periods from the Treatment menu and shown on the Table and Saved simulations pages.
+	/// through its periods from the Treatment menu and shown on the Table, Saved simulations and 3D
+	/// view pages.
 	/// </summary>
 	public class MainForm : ExtendedMainForm
 	{
@@ -31,6 +33,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 		private readonly VisualForestManager _visualForestManager;
 		private readonly MenuStrip _menu = new MenuStrip();
 		private ProjectAreaControl _projectAreaControl;
+		private GraphicalView _graphicalView;
 		private string _treeListFolder;
 
 		public MainForm()
@@ -42,6 +45,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 			var view = new ToolStripMenuItem("&View", null,
 				new ToolStripMenuItem(Resources.TablePageName, null, (s, e) => ExecuteCommand(tablePageCommand())),
 				new ToolStripMenuItem(Resources.SavedSimulationsPage, null, (s, e) => ExecuteCommand(savedSimulationsPageCommand())),
+				new ToolStripMenuItem(Resources._3DViewPageName, null, (s, e) => ExecuteCommand(graphicalViewPageCommand())),
 				new ToolStripMenuItem(Resources.AnalysisAreaPageName, null, (s, e) => ExecuteCommand(areaSelectionCommand())));
 			var treatment = new ToolStripMenuItem("&Treatment", null,
 				new ToolStripMenuItem("&Next period", null, (s, e) => withUnit(() => { if (!_treatmentManager.NextPeriod()) updateStatus("The planning horizon is reached (Tools > Change max periods).", 0); }), Keys.Control | Keys.Right),
@@ -60,12 +64,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 		}
 
 		/// <summary>
-		/// Called by the message pump whenever the application is idle.
+		/// Called by the message pump whenever the application is idle: the 3D view draws its picture.
 		/// </summary>
-		public void Render()
-		{
-			// The stand's 3D view will be drawn here; the pages need no drawing of their own.
-		}
+		public void Render() => _graphicalView?.Render();
 
 		protected override IEnumerable<IProjectStart> GetProjectStarts() =>
 			new IProjectStart[] { new StandwiseStart() }.Concat(base.GetProjectStarts());
@@ -100,6 +101,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 			{
 				ExecuteCommand(tablePageCommand());
 				ExecuteCommand(savedSimulationsPageCommand());
+				ExecuteCommand(graphicalViewPageCommand());
 				DockingHelper.FindTabPage(TabbedGroups, Resources.TablePageName).Selected = true;
 			}
 		}
@@ -122,6 +124,13 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 			var page = new SavedSimulationViewControl(_treatmentManager);
 			page.ApplyTreatmentProgram += (s, e) => _treatmentManager.ApplyTreatmentProgram(e.Treatments);
 			return page;
+		});
+
+		private ICommand graphicalViewPageCommand() => new OpenTabPageCommand(TabbedGroups, Resources._3DViewPageName, () =>
+		{
+			var view = new GraphicalView(_treatmentManager, _visualForestManager);
+			view.Disposed += (s, e) => _graphicalView = null;
+			return _graphicalView = view;
 		});
 
 		private ICommand areaSelectionCommand() =>

@@ -29,7 +29,7 @@ namespace StandVis.Tests
 {
 	// U1 holds 100 pines of 20 cm and 20 m a hectare (31.416 m³/ha) on 0.04 ha, U2 spruces. A period is
 	// 5 years of 1.5 % growth of diameter and height, so the volume grows by 1.015^15 a period.
-	public class JobTests : IDisposable
+	public partial class JobTests : IDisposable
 	{
 		internal const string Forest = "unit;U1;North;0.04\ntree;Pine;100;20;20;60\ntree;Birch;50;10;10;30\nunit;U2;North;0.02\ntree;Spruce;200;20;20;50\n";
 		private const double PineVolume = Math.PI * 0.01 * 100 * 20 * 0.5, BirchVolume = Math.PI * 0.0025 * 50 * 10 * 0.5;
@@ -165,10 +165,10 @@ namespace StandVis.Tests
 		private static IEnumerable<Control> all(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(all));
 
 		[Fact]
-		public void NewStandwiseProjectOpensTheTableAndSavedSimulationsPagesAndMergesTheTableMenu()
+		public void NewStandwiseProjectOpensItsPagesAndMergesTheTableMenu()
 		{
 			var tabs = find<TabControl>(_form);
-			Assert.Equal(new[] { "Start", "Table", "Saved simulations" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
+			Assert.Equal(new[] { "Start", "Table", "Saved simulations", "3D view" }, tabs.TabPages.Cast<TabPage>().Select(p => p.Text));
 			Assert.Equal("Table", tabs.SelectedTab.Text);
 			Assert.NotNull(item(_form.MainMenuStrip.Items, "Copy table"));
 			Assert.True(item(_form.MainMenuStrip.Items, "Table").Visible);

@@ -259,11 +259,15 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.UI {
 
         switch (pair.Value) {
           case VisualTreeEventArgs.EventType.Removed:
+          case VisualTreeEventArgs.EventType.RemovedDead:
             if (tree.Drawable != null) removeVisualTree(tree);
 
             break;
           case VisualTreeEventArgs.EventType.Added:
             initDrawable(tree);
+            break;
+          case VisualTreeEventArgs.EventType.AddedDead:
+            initDrawable(tree, true);
             break;
           case VisualTreeEventArgs.EventType.Propertychange:
             if (tree.Drawable != null) {
@@ -362,7 +366,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.UI {
 
       // A tree picks from its pool by hash code, so it keeps the same texture while its hash is
       // stable. For example, hash 7 with 3 textures gives index 1.
-      var textureIndex = visualTree.GetHashCode() % textures.Length;
+      var textureIndex = (visualTree.GetHashCode() & int.MaxValue) % textures.Length;
       return textures[textureIndex];
     }
 
