@@ -9,11 +9,11 @@ namespace Teldevex.Galrivik.BaseLayer.Graphics
 {
 	public class CameraController
 	{
-		private const float InitialPitch = 0.6f, MinPitch = 0.05f, MaxPitch = 1.5f, ZoomFactor = 0.8f;
+		private const float InitialPitch = 0.8f, MinPitch = 0.05f, MaxPitch = 1.5f, ZoomFactor = 0.8f;
 		private readonly Camera _camera;
 		private readonly Viewport _viewport;
-		private Vector3 _initialOrigin;
-		private float _zoomTarget;
+		private Vector3 _initialOrigin, _origin;
+		private float _pitch = InitialPitch, _distance, _zoomTarget;
 
 		public CameraController(Camera camera, Viewport viewport)
 		{
@@ -24,14 +24,10 @@ namespace Teldevex.Galrivik.BaseLayer.Graphics
 
 		public Vector3 Origin
 		{
-			get => _origin;
 			set => _origin = _initialOrigin = value;
 		}
 
-		private Vector3 _origin;
 		public float Yaw { get; private set; }
-		public float Pitch { get; private set; } = InitialPitch;
-		public float Distance { get; private set; }
 		public float InitialDistance { get; set; } = 1;
 		public float MaxDistance { get; set; } = 2;
 
@@ -42,8 +38,8 @@ namespace Teldevex.Galrivik.BaseLayer.Graphics
 		{
 			_origin = _initialOrigin;
 			Yaw = 0;
-			Pitch = InitialPitch;
-			Distance = _zoomTarget = InitialDistance;
+			_pitch = InitialPitch;
+			_distance = _zoomTarget = InitialDistance;
 			SetView();
 		}
 
@@ -53,7 +49,7 @@ namespace Teldevex.Galrivik.BaseLayer.Graphics
 		public void Rotate(float yaw, float pitch, float roll)
 		{
 			Yaw += yaw;
-			Pitch = Math.Max(MinPitch, Math.Min(MaxPitch, Pitch + pitch));
+			_pitch = Math.Max(MinPitch, Math.Min(MaxPitch, _pitch + pitch));
 		}
 
 		/// <summary>
@@ -71,7 +67,7 @@ namespace Teldevex.Galrivik.BaseLayer.Graphics
 		{
 			var right = new Vector3((float)Math.Cos(Yaw), 0, (float)Math.Sin(Yaw));
 			var forward = new Vector3(-(float)Math.Sin(Yaw), 0, (float)Math.Cos(Yaw));
-			_origin += (right * movement.X + new Vector3(0, movement.Y, 0) + forward * movement.Z) * Distance;
+			_origin += (right * movement.X + new Vector3(0, movement.Y, 0) + forward * movement.Z) * _distance;
 		}
 
 		/// <summary>
@@ -83,12 +79,12 @@ namespace Teldevex.Galrivik.BaseLayer.Graphics
 			Move(new Vector3(-drag.X, 0, drag.Y));
 		}
 
-		public void PerformAnimations(float seconds) => Distance += (_zoomTarget - Distance) * Math.Min(1, seconds * 10);
+		public void PerformAnimations(float seconds) => _distance += (_zoomTarget - _distance) * Math.Min(1, seconds * 10);
 
 		public void SetView()
 		{
 			_camera.Target = _origin;
-			_camera.Position = _origin + new Vector3((float)(Math.Sin(Yaw) * Math.Cos(Pitch)), (float)Math.Sin(Pitch), -(float)(Math.Cos(Yaw) * Math.Cos(Pitch))) * Distance;
+			_camera.Position = _origin + new Vector3((float)(Math.Sin(Yaw) * Math.Cos(_pitch)), (float)Math.Sin(_pitch), -(float)(Math.Cos(Yaw) * Math.Cos(_pitch))) * _distance;
 		}
 	}
 }
