@@ -5,7 +5,6 @@ global using Forest = Teldevex.Galrivik.DomainLayer.Forest;
 global using Group = Crownwood.DotNetMagic.Controls.TabGroupBase;
 
 // Namespaces that the commands and the diagram import but use nothing of.
-namespace Teldevex.Galrivik.BaseLayer.Graphics { }
 namespace Teldevex.Galrivik.BaseLayer.Localizations { }
 namespace Teldevex.Galrivik.DomainLayer.Localizations { }
 namespace Teldevex.Galrivik.BaseLayer.Modules { }

@@ -9,6 +9,7 @@ using Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.ProjectHandling;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.Properties;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.Table;
+using Teldevex.Galrivik.ApplicationLayer.StandVis.UI;
 using Teldevex.Galrivik.BaseLayer.CommandHandling;
 using Teldevex.Galrivik.BaseLayer.UICommands;
 using Teldevex.Galrivik.DomainLayer.Forest;
@@ -22,7 +23,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 {
 	/// <summary>
 	/// StandVis's main window: the treatment unit chosen in the Area Selection window is stepped
-	/// through its periods from the Treatment menu and shown on the Table and Saved simulations pages.
+	/// through its periods from the Treatment menu and shown on the Table, Saved simulations and 3D
+	/// view pages.
 	/// </summary>
 	public class MainForm : ExtendedMainForm
 	{
@@ -33,6 +35,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 		private readonly MenuStrip _menu = new MenuStrip();
 		private ProjectAreaControl _projectAreaControl;
 		private DiagramSelection _diagramSelection;
+		private GraphicalView _graphicalView;
 		private string _treeListFolder;
 
 		public MainForm()
@@ -45,6 +48,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 				new ToolStripMenuItem(Resources.TablePageName, null, (s, e) => ExecuteCommand(tablePageCommand())),
 				new ToolStripMenuItem(Resources.SavedSimulationsPage, null, (s, e) => ExecuteCommand(savedSimulationsPageCommand())),
 				new ToolStripMenuItem("&Diagrams...", null, (s, e) => showDiagramSelection()),
+				new ToolStripMenuItem(Resources._3DViewPageName, null, (s, e) => ExecuteCommand(graphicalViewPageCommand())),
 				new ToolStripMenuItem(Resources.AnalysisAreaPageName, null, (s, e) => ExecuteCommand(areaSelectionCommand())));
 			var treatment = new ToolStripMenuItem("&Treatment", null,
 				new ToolStripMenuItem("&Next period", null, (s, e) => withUnit(() => { if (!_treatmentManager.NextPeriod()) updateStatus("The planning horizon is reached (Tools > Change max periods).", 0); }), Keys.Control | Keys.Right),
@@ -63,12 +67,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 		}
 
 		/// <summary>
-		/// Called by the message pump whenever the application is idle.
+		/// Called by the message pump whenever the application is idle: the 3D view draws its picture.
 		/// </summary>
-		public void Render()
-		{
-			// The stand's 3D view will be drawn here; the pages need no drawing of their own.
-		}
+		public void Render() => _graphicalView?.Render();
 
 		protected override IEnumerable<IProjectStart> GetProjectStarts() =>
 			new IProjectStart[] { new StandwiseStart() }.Concat(base.GetProjectStarts());
@@ -103,6 +104,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 			{
 				ExecuteCommand(tablePageCommand());
 				ExecuteCommand(savedSimulationsPageCommand());
+				ExecuteCommand(graphicalViewPageCommand());
 				DockingHelper.FindTabPage(TabbedGroups, Resources.TablePageName).Selected = true;
 			}
 		}
@@ -125,6 +127,13 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
 			var page = new SavedSimulationViewControl(_treatmentManager);
 			page.ApplyTreatmentProgram += (s, e) => _treatmentManager.ApplyTreatmentProgram(e.Treatments);
 			return page;
+		});
+
+		private ICommand graphicalViewPageCommand() => new OpenTabPageCommand(TabbedGroups, Resources._3DViewPageName, () =>
+		{
+			var view = new GraphicalView(_treatmentManager, _visualForestManager);
+			view.Disposed += (s, e) => _graphicalView = null;
+			return _graphicalView = view;
 		});
 
 		private ICommand areaSelectionCommand() =>
