@@ -26,7 +26,7 @@ namespace Teldevex.Galrivik.BaseLayer.UICommands
 		}
 
 		/// <param name="allowMultiple">Open a new page even if one of that title is open.</param>
-		/// <param name="select">Select the page.</param>
+		/// <param name="select">Select a newly made page (one that is open already is always selected).</param>
 		public OpenTabPageCommand(TabbedGroups tabbedGroups, string title, GetControl getControl, bool allowMultiple, bool select)
 		{
 			_tabbedGroups = tabbedGroups;
@@ -45,12 +45,13 @@ namespace Teldevex.Galrivik.BaseLayer.UICommands
 		{
 			var pages = _tabbedGroups.ActiveLeaf.TabPages;
 			var page = _allowMultiple ? null : DockingHelper.FindTabPage(_tabbedGroups, _title);
-			if (page == null)
+			bool open = page != null;
+			if (!open)
 			{
 				page = new TabPage(_title, _getControl());
 				pages.Insert(TabIndex < 0 || TabIndex > pages.Count ? pages.Count : TabIndex, page);
 			}
-			if (_select)
+			if (open || _select)
 				page.Selected = true;
 		}
 	}

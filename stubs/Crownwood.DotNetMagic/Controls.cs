@@ -100,6 +100,10 @@ namespace Crownwood.DotNetMagic.Controls
 		{
 			Control = control;
 			control.Dock = DockStyle.Fill;
+			// A control that has a window already (one kept from a closed page) goes into this
+			// page's window; under Mono, added before the page has one, it stays outside the page.
+			if (control.IsHandleCreated)
+				CreateHandle();
 			Controls.Add(control);
 		}
 

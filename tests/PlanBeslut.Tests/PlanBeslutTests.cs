@@ -213,6 +213,36 @@ namespace PlanBeslut.Tests
 		}
 
 		[Fact]
+		public void AViewKeptAcrossProjectsShowsInItsNewPage()
+		{
+			open(threePlans());
+			void show(TabPage page)
+			{
+				page.Selected = true;
+				Application.DoEvents();
+			}
+			show(pages.Single(p => p.Title == "Criteria"));
+			Service<ProjectService>.Get().SetActiveProject(threePlans());
+			var page = pages.Single(p => p.Title == "Criteria");
+			show(page);
+
+			// The view's window lies within its page's (under Mono it stayed parked at the screen's corner).
+			var view = page.Control.RectangleToScreen(page.Control.ClientRectangle);
+			Assert.True(page.RectangleToScreen(page.ClientRectangle).Contains(view), view.ToString());
+		}
+
+		[Fact]
+		public void TheViewMenuBringsAnOpenViewToTheFront()
+		{
+			open(threePlans());
+			pages.Single(p => p.Title == "Results").Selected = true;
+
+			click("goalEditorToolStripMenuItem");
+
+			Assert.True(pages.Single(p => p.Title == "Criteria").Selected);
+		}
+
+		[Fact]
 		public void AStakeholderGetsItsWeightTabWhichFollowsItsNameAndGoesWithIt()
 		{
 			var model = open(threePlans());
