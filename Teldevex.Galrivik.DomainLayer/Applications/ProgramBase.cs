@@ -1,6 +1,9 @@
 using System;
 using System.IO;
+using System.Threading;
+using System.Windows.Forms;
 using Teldevex.Galrivik.BaseLayer.ConfigurationHandling;
+using Teldevex.Galrivik.BaseLayer.GalrivikForms;
 using Teldevex.Galrivik.DomainLayer.Localization;
 
 namespace Teldevex.Galrivik.DomainLayer.Applications
@@ -41,9 +44,21 @@ namespace Teldevex.Galrivik.DomainLayer.Applications
 
 		/// <summary>
 		/// Remembers the first argument that names an existing file, for the main form to open.
+		/// From here on an exception that a UI event leaves unhandled is shown in the error dialog
+		/// and the program goes on, as on .NET Framework under Windows.
 		/// </summary>
-		public static void PrimeProjectToLoadAfterApplicationStartup(string[] args) =>
+		public static void PrimeProjectToLoadAfterApplicationStartup(string[] args)
+		{
 			ProjectToLoad = Array.Find(args, File.Exists);
+			Application.ThreadException -= showThreadException;
+			Application.ThreadException += showThreadException;
+		}
+
+		private static void showThreadException(object sender, ThreadExceptionEventArgs e)
+		{
+			using (var dialog = new ErrorDialog(e.Exception, false))
+				dialog.ShowDialog();
+		}
 
 		public static string TakeProjectToLoad()
 		{

@@ -75,6 +75,13 @@ namespace StandVis.Tests
 			var terrain = member(view, "_terrain");
 			Assert.All(((TerrainMesh)terrain.GetType().GetField("Mesh").GetValue(terrain)).Heights.Cast<float>(), h => Assert.Equal(100, h));
 			Assert.Equal(2, drawn("_trees").Count(t => t.World.TranslationComponent().Y == 105));
+
+			// Stems that come back stand on it too.
+			click("Thin (30 % of the stems)");
+			_form.Render();
+			click("Back");
+			_form.Render();
+			Assert.Equal(new[] { 105f, 105, 110, 110, 110, 110 }, drawn("_trees").Select(t => t.World.TranslationComponent().Y).OrderBy(y => y));
 		}
 
 		[Fact]

@@ -450,6 +450,8 @@ namespace StandVis.Tests
 			diagramMenu("Volume", "Diagram type", "H28");
 			// Bars don't join the columns: a bar before and one after the thinnings (none yet).
 			Assert.All(pane("Volume").CurveList, c => Assert.IsType<BarItem>(c));
+			// The axis starts before period 0's bar, as for a diagram made with bars.
+			Assert.Equal(-1, pane("Volume").XAxis.Scale.Min);
 			Assert.Equal(new[] { Math.Round(PineVolume + BirchVolume, 1), 0 }, pane("Volume").CurveList.Select(c => Math.Round(c.Points[0].Y, 1)));
 		}
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -88,6 +89,25 @@ namespace StandVis.Tests
 				Assert.Equal(new[] { "Result type", "Variable", "Unit", "Period 0  [0] ", "Period 0  [1] " }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText));
 				Assert.Equal(new object[] { "Stand", "Stems BEFORE_TREATMENT", "st/ha", "150", "" }, grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
 				Assert.Equal(new object[] { "Thinning", "Removed stems", "st/ha", "75", "38" }, grid.Rows[1].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+			}
+		}
+
+		[Fact]
+		public void SpeciesClassRowsAreEmptyWhereTheirPhaseHasNoStand()
+		{
+			setColumns(column(typeof(SpeciesClassData), "Volume", TreatmentUnitResultType.AFTER_TREATMENT), column(typeof(SpeciesClassData), "Volume", TreatmentUnitResultType.BEFORE_TREATMENT),
+				column(typeof(ThinningData), "RemovedStems", TreatmentUnitResultType.TREATMENT));
+			using (var table = new TableViewControl(_manager))
+			{
+				IEnumerable<object> periods(string variable) => find<DataGridView>(table).Rows.Cast<DataGridViewRow>()
+					.Single(r => (string)r.Cells[1].Value == variable).Cells.Cast<DataGridViewCell>().Skip(3).Select(c => c.Value);
+				// No thinning: no stand after treatment.
+				Assert.Equal(new object[] { "" }, periods("Pine Volume AFTER_TREATMENT"));
+
+				// Two thinnings: the stand before only in the first one's column.
+				_manager.Thin(0.5);
+				_manager.Thin(0.5);
+				Assert.Equal(new object[] { "31.416", "" }, periods("Pine Volume BEFORE_TREATMENT"));
 			}
 		}
 

@@ -756,6 +756,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
             // This changes the shared diagram object itself, not a local copy.
             _diagram.ChartType = (ChartType)newSelected.Tag;
             GraphPane pane = GetPane();
+            GenerateXAxis(pane);
             GenerateDiagram(pane);
             zedGraphControl1.Refresh();
         }

@@ -216,7 +216,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
             // With no owner the cell is set to DBNull rather than left at its default.
             if (propertyOwner == null)
 			{
-				r[this.FullName] = DBNull.Value;
+				setEmpty(r, project);
 				return;
 			}
 			//get the property value
@@ -228,12 +228,12 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 			}
 			catch (System.Exception)
 			{
-				r[this.FullName] = DBNull.Value;
+				setEmpty(r, project);
 				return;
 			}
 			if (val == null)
 			{
-				r[this.FullName] = DBNull.Value;
+				setEmpty(r, project);
 				return;
 			}
 
@@ -303,6 +303,25 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 			// Any other type is stored as returned, without formatting.
 			r[this.FullName] = val;
 		}
+
+        /// <summary>
+        /// Empties this column's cells in the row: for species class data the cells of the class
+        /// columns, which AddColumnHeader adds instead of one named FullName.
+        /// </summary>
+        private void setEmpty(DataRow r, Project project)
+        {
+            if (_property.DeclaringType != typeof(SpeciesClassData))
+            {
+                r[this.FullName] = DBNull.Value;
+                return;
+            }
+            SpeciesClassControlTable table =
+                (SpeciesClassControlTable)
+                Teldevex.Galrivik.DomainLayer.ProjectHandling.ControlCategory.GetDefault(project, ControlCategoryType.DECIDUOUS).
+                    GetControlTable(typeof(SpeciesClassControlTable), true);
+            for (int i = 0; i < table.NumGroups; i++)
+                r[table.Names[i] + " " + this._name] = DBNull.Value;
+        }
 
         /// <summary>
         /// Saves a column to a registry configuration store

@@ -175,6 +175,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.UI {
         _terrainLocationMin = new Vector3((float)envelope.MinX, -100, (float)envelope.MinY);
         _terrainLocationMax = new Vector3((float)envelope.MaxX, 100, (float)envelope.MaxY);
         _terrain.Reset();
+        _heightMap = null;
         setTerrainDimensions(_terrainLocationMax.X - _terrainLocationMin.X,
           _terrainLocationMax.Z - _terrainLocationMin.Z);
       }
@@ -312,6 +313,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.UI {
       var texture = textureForTree(tree, dead);
 
       drawable.UpdateProperties(tree, texture);
+      if (_heightMap != null) drawable.ApplyHeightMap(_heightMap, _terrainLocationMin);
       tree.Drawable = drawable;
       if (dead)
         _deadTrees.Add(tree.Drawable as DrawableTree);
