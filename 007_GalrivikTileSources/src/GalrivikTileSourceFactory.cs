@@ -182,16 +182,13 @@ namespace GalrivikTileSources
                         var bytes = new System.Net.Http.HttpClient().GetByteArrayAsync(new Uri(url)).Result;
                         if (bytes != null)
                         {
-                            using (var memoryStream = new MemoryStream(bytes))
-                            {
-                                memoryStream.Flush();
-                                // The bitmap is built while the stream is still open. GDI+ bitmaps
-                                // read from their stream lazily, so code that later disposes the
-                                // stream must make sure the bitmap's data is already loaded.
-                                var image = new Bitmap(memoryStream);
-                                var title = schema.LayerTitles[i];
-                                images.Add(image);
-                            }
+                            var memoryStream = new MemoryStream(bytes);
+                            memoryStream.Flush();
+                            // The stream is left open: GDI+ bitmaps read from their stream
+                            // lazily, so it must live as long as the bitmap.
+                            var image = new Bitmap(memoryStream);
+                            var title = schema.LayerTitles[i];
+                            images.Add(image);
                         }
                     }
                     catch
@@ -318,9 +315,8 @@ namespace GalrivikTileSources
         {
             var url = new Uri(NV_Natura2000_GetCapabilties_Url);
             var layerNames = new List<string>() { "PS.N2K.Habitatdirektivet", "PS.N2K.Fageldirektivet" };
-            // This schema is built with DefaultAuthorityCode, not the authorityCode argument, and
-            // legend images are requested for it.
-            var schema = new WmsSchemaFromCapabilities(url, layerNames,  10, 20000, DefaultAuthorityCode, version_1_3: true);
+            // Legend images are requested for this schema.
+            var schema = new WmsSchemaFromCapabilities(url, layerNames,  10, 20000, authorityCode, version_1_3: true);
             return TileSource(schema, layerNames, true);
         }
         public static ITileSource CreateVatmarksinventeringenTileSource(string authorityCode = DefaultAuthorityCode)
