@@ -38,6 +38,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
         readonly McdalModelEditor _mcdaModelEditor;
         readonly PlanControl _planControl;
         StakeholderEditor _stakeholderEditor;
+        PropertyChangedEventHandler _serverSettingsChanged;
+        McdaModel _listenedModel;
         readonly EvaluatedResultsControl _evaluatedResultsTab;
         private readonly CriteriaAssignmentControl _criteriaAssignmentControl;
 
@@ -178,9 +180,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
 
         protected override void changeProject()
         {
-            // Listeners are removed before base.changeProject, while Project still refers to the
-            // old project. After the switch, GetItem would return the new model and the old one
-            // would stay subscribed.
+            // Listeners are removed before base.changeProject. Project already refers to the new
+            // project here, so they are removed from the model they were added to.
             RemoveEventListeners();
             base.changeProject();
 
@@ -192,7 +193,10 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
             {
                 var wat = kvp.Value as WeightAssignTreeControl;
                 if (wat != null)
+                {
                     wat.StopListeningToProjectChangedEvent();
+                    _goalEditor.NodeConfigurationChanged -= wat.UpdateStatusChange;
+                }
                 // Tabs are closed by title, which is the stakeholder's name. The dictionary entry
                 // is what still holds the name of a stakeholder that has already been removed from
                 // the model.
@@ -207,8 +211,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
             _stakeholderEditor.ViewStakeholder += viewStakeholderEventHandler;
             _stakeholderEditor.StakeholderChanged += stakeHoldersChanged;
 
-            // Observe server setting changes 
-            AppSettingsManager.Settings<ServerSettings>().PropertyChanged += (o, e) =>
+            // Observe server setting changes, with one handler whatever the number of projects opened
+            AppSettingsManager.Settings<ServerSettings>().PropertyChanged -= _serverSettingsChanged;
+            AppSettingsManager.Settings<ServerSettings>().PropertyChanged += _serverSettingsChanged = (o, e) =>
             {
                 // Only a change of server address or database name needs a new context for the
                 // stakeholder editor. Other ServerSettings properties are ignored.
@@ -316,7 +321,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
         /// </summary>
         private void AddEventListeners()
         {
-            var mcdaModel = Project.GetItem<McdaModel>();
+            var mcdaModel = _listenedModel = Project.GetItem<McdaModel>();
 
             if (mcdaModel != null)
             {
@@ -365,12 +370,13 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
             if (Project == null)
                 return;
 
-            var mcdaModel = Project.GetItem<McdaModel>();
+            var mcdaModel = _listenedModel;
             if (mcdaModel != null)
             {
                 mcdaModel.StakeholderAdded -= model_StakeholderAdded;
                 mcdaModel.StakeholderRemoved -= model_StakeholderRemoved;
                 mcdaModel.StakeholderIncludedNodesChanged -= model_StakeholderIncludedNodesChanged;
+                mcdaModel.ItemChanged -= model_ItemChanged;
             }
 
             if (_goalEditor != null)
@@ -384,7 +390,11 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
             // The entry is dropped before the tab is closed. The close step then finds the page
             // only by the stakeholder's name.
             if (_stakeHolderTabs.ContainsKey(stakeholder))
+            {
+                if (_stakeHolderTabs[stakeholder] is WeightAssignTreeControl wat)
+                    _goalEditor.NodeConfigurationChanged -= wat.UpdateStatusChange;
                 _stakeHolderTabs.Remove(stakeholder);
+            }
 
             var mcdaStakeholder = stakeholder as IUndoablePropertyChanged;
             if (mcdaStakeholder != null)
@@ -660,8 +670,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
 
             // The upload runs inside a modal progress dialog. The form stays blocked until it
             // closes.
-            var progressForm = new ProgressForm(new UploadToServerHelper(newPlanEvalContext(), Project.GetItem<McdaModel>()));
-            progressForm.ShowDialog(this);
+            using (var progressForm = new ProgressForm(new UploadToServerHelper(newPlanEvalContext(), Project.GetItem<McdaModel>())))
+                progressForm.ShowDialog(this);
         }
 
         #region fetch weights
