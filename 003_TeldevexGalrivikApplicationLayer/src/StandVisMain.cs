@@ -37,8 +37,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
             }
             catch (Exception e)
             {
-                // Only a type load failure gets its loader messages shown. Any other exception
-                // ends startup without a message.
+                // A type load failure gets its loader messages shown, any other exception its own.
                 if (e is System.Reflection.ReflectionTypeLoadException)
                 {
                     System.Reflection.ReflectionTypeLoadException reflectionTypeLoadException = e as System.Reflection.ReflectionTypeLoadException;
@@ -50,6 +49,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis
                         System.Windows.Forms.MessageBox.Show(exception.Message);
                     }
                 }
+                else
+                    System.Windows.Forms.MessageBox.Show(e.Message);
 
                 // Startup stops here, since the services below depend on the control tables.
                 return;

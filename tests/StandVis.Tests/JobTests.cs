@@ -456,6 +456,17 @@ namespace StandVis.Tests
 		}
 
 		[Fact]
+		public void AClosedDiagramSelectionNoLongerFollowsTheActiveProject()
+		{
+			click("Diagrams...");
+			var selection = Application.OpenForms.OfType<DiagramSelection>().Single();
+			selection.Close();
+			Assert.True(selection.IsDisposed);
+			var handlers = (Delegate)typeof(ProjectService).GetField("ActiveProjectChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Service<ProjectService>.Get());
+			Assert.DoesNotContain(handlers.GetInvocationList(), h => h.Target == selection);
+		}
+
+		[Fact]
 		public void ChosenColumnsAreStoredAndReadBack()
 		{
 			choose("U1");

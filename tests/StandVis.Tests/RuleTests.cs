@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram;
 using Teldevex.Galrivik.ApplicationLayer.StandVis.Table;
@@ -14,7 +15,9 @@ using Teldevex.Galrivik.DomainLayer.Forest;
 using Teldevex.Galrivik.DomainLayer.ProjectHandling;
 using Teldevex.Galrivik.DomainLayer.StandVis.TreatmentHandling;
 using Teldevex.Galrivik.DomainLayer.TreatmentModel;
+using Teldevex.Galrivik.DomainLayer.ValueModel;
 using Xunit;
+using ZedGraph;
 using static StandVis.Tests.JobTests;
 
 namespace StandVis.Tests
@@ -93,6 +96,23 @@ namespace StandVis.Tests
 		}
 
 		[Fact]
+		public void ATerminalValueColumnGetsNoRowAndTheRowsAfterItKeepTheirLabels()
+		{
+			setColumns(column(typeof(StandData), "NoOfStems", TreatmentUnitResultType.BEFORE_TREATMENT), column(typeof(ValueData), "TerminalValue", TreatmentUnitResultType.BEFORE_TREATMENT),
+				column(typeof(StandData), "Volume", TreatmentUnitResultType.BEFORE_TREATMENT));
+			using (var table = new TableViewControl(_manager))
+				Assert.Equal(new object[] { "Stems BEFORE_TREATMENT", "st/ha", "Volume BEFORE_TREATMENT", "m³/ha" },
+					find<DataGridView>(table).Rows.Cast<DataGridViewRow>().SelectMany(r => new[] { r.Cells[1].Value, r.Cells[2].Value }));
+		}
+
+		[Fact]
+		public void AClosedTableIsLeftOutOfTheNextActiveProject()
+		{
+			new TableViewControl(_manager).Dispose();
+			Service<ProjectService>.Get().SetActiveProject(Service<ProjectService>.Get().NewProject("next"));
+		}
+
+		[Fact]
 		public void SpeciesClassRowsAreEmptyWhereTheirPhaseHasNoStand()
 		{
 			setColumns(column(typeof(SpeciesClassData), "Volume", TreatmentUnitResultType.AFTER_TREATMENT), column(typeof(SpeciesClassData), "Volume", TreatmentUnitResultType.BEFORE_TREATMENT),
@@ -120,6 +140,39 @@ namespace StandVis.Tests
 
 			var file = Assert.Throws<InvalidDataException>(() => DiagramManager.Read(new StringReader("diagram;V;V;V3DB;Period;m³\ncolumn;StandData;Gone;BEFORE_TREATMENT;")));
 			Assert.Equal("Line 2: no result variable StandData.Gone.", file.Message);
+		}
+
+		[Fact]
+		public void ADiagramMadeBeforeAUnitIsChosenShowsTheUnitChosenThen()
+		{
+			var volume = DiagramManager.Read(new StringReader("diagram;Volume;Volume;V3DB;Period;m³\ncolumn;StandData;Volume;BEFORE_TREATMENT;"))[0];
+			var manager = new TreatmentManager();
+			using (var diagram = new DiagramControl(_project, manager, volume))
+			{
+				manager.SetTreatmentUnit(_project.GetItem<ForestData>().TreatmentUnits[0], _project);
+				Assert.Equal(((StandData)manager.TreatmentUnit.Results[0].Before(typeof(StandData))[0]).Volume, find<ZedGraphControl>(diagram).GraphPane.CurveList.Single().Points[0].Y);
+			}
+		}
+
+		[TreatmentUnitResult(Description = "Growth")]
+		public class GrowthData
+		{
+			public float Rate { get; set; }
+		}
+
+		[Fact]
+		public void APeriodDiagramOfAFloatVariableShowsItsValues()
+		{
+			var rates = new DiagramDefinition(false) { Name = "Rate", Header = "Rate", ChartType = ChartType.V3DB };
+			rates.YAxisColumns.Add(new Column(typeof(GrowthData).GetProperty("Rate"), null, TreatmentUnitResultType.BEFORE_TREATMENT, false));
+			using (var diagram = new DiagramControl(_project, _manager, rates))
+			{
+				var result = new Result(_manager.TreatmentUnit, 0);
+				result.Set(TreatmentUnitResultType.BEFORE_TREATMENT, new GrowthData { Rate = 1.5f });
+				((Delegate)typeof(TreatmentManager).GetField("TreatmentUnitChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_manager))
+					.DynamicInvoke(_manager, new TreatmentManager.TreatmentUnitEventArgs(_manager.TreatmentUnit, new List<Result> { result }));
+				Assert.Equal(1.5, find<ZedGraphControl>(diagram).GraphPane.CurveList.Single().Points[0].Y);
+			}
 		}
 
 		[Fact]

@@ -74,9 +74,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
             _speciesClassControlTable = (SpeciesClassControlTable)controlCategory.GetControlTable(typeof(SpeciesClassControlTable), true);
             _treatmentManager = treatmentManager;
             _diagram = diagram;
-            // This reads TreatmentUnit before the null check below, so a manager with no treatment
-            // unit throws here.
-            _currentPeriod = _treatmentManager.TreatmentUnit.CurrentPeriod;
+            // A manager with no treatment unit starts at period 0.
+            _currentPeriod = _treatmentManager.TreatmentUnit == null ? 0 : _treatmentManager.TreatmentUnit.CurrentPeriod;
             // Results are copied once here. Later changes only reach the chart through the
             // TreatmentUnitChanged event.
             if (_treatmentManager.TreatmentUnit != null && _project != null)
@@ -542,7 +541,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
         /// <summary>
         /// Reads a property value for one index. The index must match the property type: a species
         /// code for SpeciesCollection, an int for arrays and collections, and null for a scalar
-        /// double. Any other combination throws.
+        /// double or float. Any other combination throws.
         /// </summary>
         private double? getValue(object data, PropertyInfo pi, object index)
         {
@@ -568,6 +567,10 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
                 if (pi.PropertyType.IsGenericType)
                     return (Double?)pi.GetValue(data, null);
                 return (Double)pi.GetValue(data, null);
+            }
+            else if (type == typeof(float) && index == null)
+            {
+                return (float?)pi.GetValue(data, null);
             }
             else if (type == typeof(ReadOnlyCollection<double>) && index is Int32)
             {
@@ -680,6 +683,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
                 ToolStripMenuItem itmCopySeries = new ToolStripMenuItem();
                 itmCopySeries.Text = LocalizationHelper.ml_string(92, "Save last data series");
                 itmCopySeries.Click += new System.EventHandler(this.itmCopySeries_Click);
+                // It saves the last curve, in the palette entry after it.
+                itmCopySeries.Enabled = zedGraphControl1.GraphPane.CurveList.Count > 0 && zedGraphControl1.GraphPane.CurveList.Count < _colorsAndSymbols.Count;
                 menuStrip.Items.Add(itmCopySeries);
                 // Saved series exist when there is more than one curve, or when copied-only mode
                 // is on.
@@ -693,8 +698,10 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
                         CurveItem curveItem = zedGraphControl1.GraphPane.CurveList[i];
                         ToolStripMenuItem legendItem = new ToolStripMenuItem(curveItem.Label.Text);
                         Bitmap bm = new Bitmap(16, 16);
-                        Graphics.FromImage(bm).FillRectangle(curveItem is BarItem && ((BarItem)curveItem).Bar.Fill.Brush != null ? ((BarItem)curveItem).Bar.Fill.Brush : new SolidBrush(curveItem.Color),
-                            0, 0, 16, 16);
+                        using (Graphics graphics = Graphics.FromImage(bm))
+                        using (Brush brush = new SolidBrush(curveItem.Color))
+                            graphics.FillRectangle(curveItem is BarItem && ((BarItem)curveItem).Bar.Fill.Brush != null ? ((BarItem)curveItem).Bar.Fill.Brush : brush,
+                                0, 0, 16, 16);
                         legendItem.Image = bm;
                         legendItem.Tag = curveItem;
                         removeSeriesItem.DropDownItems.Add(legendItem);
@@ -758,7 +765,10 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
             GraphPane pane = GetPane();
             GenerateXAxis(pane);
             GenerateDiagram(pane);
+            zedGraphControl1.AxisChange();
             zedGraphControl1.Refresh();
+            // The live curve is back on the pane.
+            _onlyCopiedSeries = false;
         }
 
         /// <summary>

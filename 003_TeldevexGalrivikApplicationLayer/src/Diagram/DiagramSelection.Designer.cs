@@ -10,6 +10,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
             {
                 components.Dispose();
             }
+            if (disposing)
+                _projectService.ActiveProjectChanged -= new System.EventHandler(_projectService_ActiveProjectChanged);
             base.Dispose(disposing);
         }
 

@@ -21,7 +21,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
         public override void Do()
         {
-            SelectTableColumnsForm openForm = new SelectTableColumnsForm();
+            using SelectTableColumnsForm openForm = new SelectTableColumnsForm();
 
             if (openForm.ShowDialog() == DialogResult.OK)
             {

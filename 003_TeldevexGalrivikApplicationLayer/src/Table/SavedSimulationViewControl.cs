@@ -99,8 +99,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table {
         }
 
         private void loadTreatmentProgram() {
-            // An IndexOutOfRangeException while reading or converting the rows is swallowed, and
-            // no event is raised.
+            // An IndexOutOfRangeException while reading or converting the rows is shown, and no
+            // event is raised.
             try {
                 if (ApplyTreatmentProgram == null) return;
 
@@ -113,7 +113,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table {
                 }
                 ApplyTreatmentProgram(this, new TreatmentEventArgs(actions));
             }
-            catch (System.IndexOutOfRangeException) { }
+            catch (System.IndexOutOfRangeException e) { MessageBox.Show(e.Message); }
         }
 
         /// <summary> 

@@ -111,7 +111,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.UI {
           _viewport.Render();
         } catch (Exception ex) {
           _rendererHealthy = false;
-          new ErrorDialog(ex, true).ShowDialog();
+          using (var dialog = new ErrorDialog(ex, true)) dialog.ShowDialog();
         }
       else
         _visualForestChanges.Clear();
@@ -374,7 +374,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.UI {
 
     private void loadHeightMap()
     {
-      var dialog = new OpenFileDialog();
+      using var dialog = new OpenFileDialog();
 
       dialog.Filter = "TIFF Images|*.tiff;*.tif";
 
