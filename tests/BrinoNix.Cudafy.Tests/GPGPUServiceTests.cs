@@ -51,7 +51,7 @@ public class GPGPUServiceTests
     }
 
     [Fact]
-    public void SwapLutMapsEachPixelByTheScaledTrilinearValue()
+    public void SwapLutSwapsRedAndBlueOfEachPixel()
     {
         const int n = 9;
         var svc = Service();
@@ -70,12 +70,41 @@ public class GPGPUServiceTests
                     for (int c = 0; c < 3; c++)
                     {
                         int i = y * src.WidthStep + 3 * x;
-                        // Node t holds t/(n-1) of the domain, stored as (t/(n-1)*(n-1)/n + 1/(2n))*255;
-                        // a byte p sits at t = p*n/256, held at the last node.
-                        double t = Math.Min(input[i + 2 - c] * n / 256.0, n - 1);
-                        double expected = (t + 0.5) * 255 / n;
-                        Assert.InRange(output[i + c], expected - 0.501, expected + 0.501);
+                        Assert.Equal(input[i + 2 - c], output[i + c]);
                     }
+        }
+    }
+
+    [Fact]
+    public void IdentityLutOf33NodesKeepsEveryByte()
+    {
+        const int n = 33;
+        var lut = new float[n, n, n, 3];
+        for (int b = 0; b < n; b++)
+            for (int g = 0; g < n; g++)
+                for (int r = 0; r < n; r++)
+                {
+                    lut[b, g, r, 0] = r / (n - 1f);
+                    lut[b, g, r, 1] = g / (n - 1f);
+                    lut[b, g, r, 2] = b / (n - 1f);
+                }
+        var svc = Service();
+        using (var src = new IplImage(new CvSize(256, 1), BitDepth.U8, 3))
+        using (var dst = new IplImage(src.Size, BitDepth.U8, 3))
+        {
+            var bytes = new byte[src.ImageSize];
+            for (int v = 0; v < 256; v++)
+            {
+                bytes[3 * v] = (byte)v;
+                bytes[3 * v + 1] = (byte)(255 - v);
+                bytes[3 * v + 2] = (byte)(v * 7);
+            }
+            Marshal.Copy(bytes, 0, src.ImageData, bytes.Length);
+            svc.UploadLUT3D(lut, n, 0, 0, 0, 1, 1, 1);
+            svc.UploadImage(src);
+            svc.ExecuteCUCUBELUT3DApply();
+            svc.DownloadImageTo(dst);
+            Assert.Equal(bytes, Bytes(dst));
         }
     }
 

@@ -24,8 +24,8 @@ namespace BrinoNix.Cudafy.ImageProcessors
             }
 
             // Maps a byte channel onto LUT coordinates, e.g. with lutSize 33 the value 255 becomes
-            // 32.87.
-            float coeff = lutSize * 1.0f / 256;
+            // 32, the last node.
+            float coeff = (lutSize - 1) * 1.0f / 255;
             
             // widthStep is in bytes and each RGBByte is 3 bytes, so a row holds widthStep / 3
             // pixels including any row padding.

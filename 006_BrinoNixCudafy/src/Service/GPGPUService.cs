@@ -190,13 +190,16 @@ namespace BrinoNix.Cudafy.Service
                     // ImageSize / NChannels is the pixel count including row padding, counted in
                     // RGBByte elements of 3 bytes.
                     _gpu.CopyFromDevice(_image.DevData, 0, dst.ImageData, 0, dst.ImageSize / dst.NChannels);
-                    _gpu.Unlock();
                 }
                 catch (Exception ex)
                 {
                     const string msg = "Image download from GPGPU failed.";
                     _log.Error(msg, ex);
                     throw new Exception(msg, ex);
+                }
+                finally
+                {
+                    _gpu.Unlock();
                 }
             }
         }
@@ -217,25 +220,30 @@ namespace BrinoNix.Cudafy.Service
             dim3 gridCount = new dim3((int)Math.Ceiling(1.0 * _image.Size.Width / threadCount.x), (int)Math.Ceiling(1.0 * _image.Size.Height / threadCount.y));
             
             _gpu.Lock();
-            
-            // Reloads the module if this device no longer holds it under this name, so the kernel
-            // can always be launched.
-            if (!_gpu.IsModuleLoaded(this.GetType().Name))
+            try
             {
-                _km.SuppressWindow = true;
-                _gpu.LoadModule(_km, true);
-            }
+                // Reloads the module if this device no longer holds it under this name, so the
+                // kernel can always be launched.
+                if (!_gpu.IsModuleLoaded(this.GetType().Name))
+                {
+                    _km.SuppressWindow = true;
+                    _gpu.LoadModule(_km, true);
+                }
 
-            // Runs the kernel in place: the uploaded frame is overwritten with the graded pixels.
-            _gpu.Launch(gridCount, threadCount,
-                CUCUBELUT3D.Launch,
-                _lut3D.DevData, _lut3D.Size,
-                _image.DevData,
-                _image.Size.Width, _image.Size.Height,
-                _image.WidthStep);
-            // Waits for the kernel to finish so a following download reads complete results.
-            _gpu.Synchronize();
-            _gpu.Unlock();
+                // Runs the kernel in place: the uploaded frame is overwritten with the graded pixels.
+                _gpu.Launch(gridCount, threadCount,
+                    CUCUBELUT3D.Launch,
+                    _lut3D.DevData, _lut3D.Size,
+                    _image.DevData,
+                    _image.Size.Width, _image.Size.Height,
+                    _image.WidthStep);
+                // Waits for the kernel to finish so a following download reads complete results.
+                _gpu.Synchronize();
+            }
+            finally
+            {
+                _gpu.Unlock();
+            }
         }
 
         /// <summary>
@@ -332,10 +340,16 @@ namespace BrinoNix.Cudafy.Service
 
                     // 2) alloc mem
                     _gpu.Lock();
-                    // Allocation counts RGBByte elements, which is padded bytes divided by 3
-                    // channels.
-                    this._image.DevData = _gpu.Allocate<RGBByte>(image.ImageSize / image.NChannels);
-                    _gpu.Unlock();
+                    try
+                    {
+                        // Allocation counts RGBByte elements, which is padded bytes divided by 3
+                        // channels.
+                        this._image.DevData = _gpu.Allocate<RGBByte>(image.ImageSize / image.NChannels);
+                    }
+                    finally
+                    {
+                        _gpu.Unlock();
+                    }
 
                     // 3) update image params
                     _image.Size = image.Size.ToSize();
@@ -347,7 +361,6 @@ namespace BrinoNix.Cudafy.Service
                     _gpu.Lock();
                     _gpu.CopyToDevice(image.ImageData, 0, _image.DevData, 0,
                         image.ImageSize / image.NChannels);
-                    _gpu.Unlock();
                 }
                 catch (CudafyException ex)
                 {
@@ -356,6 +369,10 @@ namespace BrinoNix.Cudafy.Service
                     const string msg = "Image loading on GPGPU failed.";
                     _log.Error(msg, ex);
                     throw new CudafyException(ex, msg);
+                }
+                finally
+                {
+                    _gpu.Unlock();
                 }
             }
         }
@@ -376,10 +393,10 @@ namespace BrinoNix.Cudafy.Service
 
             // Change LUT data from float[,,,] to CUDALUT with [,,,] but using RGBFloat :)
             RGBFloat[, ,] cubeLUT = new RGBFloat[size, size, size];
-            // Scale and shift shrink each channel into a half-cell margin, e.g. with size 2 a
-            // domain value of 0 becomes 63.75 and 1 becomes 191.25.
-            float scale = (float)((size - 1.0) / size);
-            float shift = (float)(1.0 / (2.0 * size));
+            // Scale and shift keep each channel on the whole byte range, e.g. a domain's minimum
+            // becomes 0 and its maximum 255 whatever the size.
+            float scale = 1;
+            float shift = 0;
             // Each x slice writes only its own cells, so the slices can run in parallel without
             // locking.
             Parallel.For(0, size, delegate(int x)
@@ -425,13 +442,16 @@ namespace BrinoNix.Cudafy.Service
                     // Recovers the edge length from the element count; the cube root of size cubed
                     // rounds back to size.
                     _lut3D.Size = (int)Math.Round(Math.Pow(cubeLUT.Length, 0.333333));
-                    _gpu.Unlock();
                 }
             }
             catch (CudafyException ex)
             {
                 _log.Error("LUT3D loading on GPGPU failed.", ex);
                 throw new Exception("LUT3D loading on GPGPU failed.", ex);
+            }
+            finally
+            {
+                if (IsAvailable && _gpu != null) _gpu.Unlock();
             }
         }
 
