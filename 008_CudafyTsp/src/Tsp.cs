@@ -177,6 +177,9 @@ namespace CudafyTsp
             // The copy back must wait until every thread has written its slot.
             gpu.Synchronize();
             gpu.CopyFromDevice(gpuAnswer, hostAnswer);
+            gpu.Free(gpuLatitudes);
+            gpu.Free(gpuLongitudes);
+            gpu.Free(gpuAnswer);
 
             float distance = float.MaxValue;
             long permutation = 0;
