@@ -130,7 +130,7 @@ namespace CurveFitting
                 // degree 4 give a parabola, and one point gives a constant.
                 if (Degree > (Points.Count - 1))
                     deg = Points.Count - 1;
-                _coeff = (Double[])MathNet.Numerics.Fit.Polynomial(this.Xdata, this.Ydata, deg, DirectRegressionMethod.NormalEquations);
+                _coeff = MathNet.Numerics.Fit.Polynomial(this.Xdata, this.Ydata, deg, DirectRegressionMethod.NormalEquations);
             }
 
         }
@@ -177,14 +177,13 @@ namespace CurveFitting
             if (Coeff != null)
             {
                 double y = 0;
-                double step = 0;
+                double power = 0;
 
                 // Coefficient i multiplies x^i. Example: [1, 2, 3] at x = 2 gives 1 + 4 + 12 = 17.
-                foreach (double item in Coeff)
+                foreach (double coefficient in Coeff)
                 {
-                    var co = (double)item;
-                    y = y + (co * Math.Pow(x, step));
-                    step = step + 1;
+                    y = y + (coefficient * Math.Pow(x, power));
+                    power = power + 1;
                 }
                 return y;
             }
