@@ -143,10 +143,9 @@ namespace CurveFitting
         public static double[] Polyfit(double[] x, double[] y, int degree)
         {
             DenseMatrix a = new DenseMatrix(x.Length, degree + 1);
-            int i, j;
-            for (i = 0; i < a.RowCount; i++)
+            for (int i = 0; i < a.RowCount; i++)
             {
-                for (j = 0; j <= degree; j++)
+                for (int j = 0; j <= degree; j++)
                 {
                     a[i, j] = Math.Pow(x[i], j);
                 }
@@ -155,13 +154,13 @@ namespace CurveFitting
             MathNet.Numerics.LinearAlgebra.Matrix<double> b = new DenseVector(y).ToColumnMatrix();
 
             MathNet.Numerics.LinearAlgebra.Factorization.QR<double> qrofA = a.QR();
-            MathNet.Numerics.LinearAlgebra.Matrix<double> r2 = qrofA.R.SubMatrix(0, degree + 1, 0, degree + 1);
+            MathNet.Numerics.LinearAlgebra.Matrix<double> r = qrofA.R.SubMatrix(0, degree + 1, 0, degree + 1);
 
             // Solve system of equations
-            MathNet.Numerics.LinearAlgebra.Matrix<double> res1 = a.Multiply(r2.Inverse());
+            MathNet.Numerics.LinearAlgebra.Matrix<double> q = a.Multiply(r.Inverse());
             // Computes R^-1 * (A * R^-1)^T * b. Since A * R^-1 plays the role of Q, this is R^-1 *
             // Q^T * b.
-            MathNet.Numerics.LinearAlgebra.Matrix<double> coeffmatrix = r2.Inverse().Multiply(res1.TransposeThisAndMultiply(b));
+            MathNet.Numerics.LinearAlgebra.Matrix<double> coeffmatrix = r.Inverse().Multiply(q.TransposeThisAndMultiply(b));
 
             return coeffmatrix.Column(0).ToArray();
         }
