@@ -232,8 +232,7 @@ namespace CurveFitting
                 _points = new BindingList<PointD>();
                 for (int i = 0; i < count; i++)
                 {
-                    var p = (PointD)sr.ReadObject();
-                    InsertPoint(p);
+                    InsertPoint((PointD)sr.ReadObject());
                 }
                 _points.ListChanged += _points_ListChanged;
 

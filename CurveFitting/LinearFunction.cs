@@ -129,8 +129,7 @@ namespace CurveFitting
             // give 7.
             if (Intercept != null)
             {
-                double y = Intercept.Value + Slope * x;
-                return y;
+                return Intercept.Value + Slope * x;
             }
             return 0;
         }

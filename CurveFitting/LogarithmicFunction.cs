@@ -104,8 +104,7 @@ namespace CurveFitting
             if (Coeff != null)
             {
                 // Example: a 2, b 3 and x = e give 5.
-                var y = _coeff[0] + (_coeff[1] * Math.Log(x));
-                return y;
+                return _coeff[0] + (_coeff[1] * Math.Log(x));
             }
             // Returns 0 before any fit.
             return 0;

@@ -140,8 +140,7 @@ namespace CurveFitting
         {
             // yMin + (yMax - yMin) / (1 + e^(-k(x - mid))). At x = mid this gives the halfway
             // value, e.g. 5 for yMin 0 and yMax 10.
-            var y = _yMin + ((_yMax - _yMin) / (1 + Math.Exp(-_steepNess * (x - _xMidPoint))));
-            return y;
+            return _yMin + ((_yMax - _yMin) / (1 + Math.Exp(-_steepNess * (x - _xMidPoint))));
         }
 
     }
