@@ -124,8 +124,8 @@ namespace CurveFitting
             double steepNessIncrement = _yMax > _yMin ? 0.01 : -0.01;
             for (int i = 0; i < 1000; i++)
             {
-                double yMax = GetYValue(xMax);
-                if (Math.Abs(_yMax - yMax) < 0.001)
+                double yAtXMax = GetYValue(xMax);
+                if (Math.Abs(_yMax - yAtXMax) < 0.001)
                     break;
                 _steepNess += steepNessIncrement;
             }
