@@ -13,7 +13,7 @@ namespace CurveFitting
         /// Defaults used until the first fit. UpdateFunctionCoefficients overwrites all four
         /// whenever there is at least one point.
         /// </summary>
-        private double _steepNess = 1.0;
+        private double _steepness = 1.0;
         private double _yMax = 1.0;
         private double _yMin = 0.0;
         private double _xMidPoint = 0.5;
@@ -42,7 +42,7 @@ namespace CurveFitting
             ReadSerializationInfo(info);
 
             // The keys must match those written in GetObjectData.
-            _steepNess = info.GetDouble("Steepness");
+            _steepness = info.GetDouble("Steepness");
             _yMin = info.GetDouble("yMin");
             _yMax = info.GetDouble("yMax");
             _xMidPoint = info.GetDouble("xMidPoint");
@@ -67,7 +67,7 @@ namespace CurveFitting
             base.GetObjectData(info, context);
 
             // Add function dependent values
-            info.AddValue("Steepness", _steepNess);
+            info.AddValue("Steepness", _steepness);
             info.AddValue("yMin", _yMin);
             info.AddValue("yMax", _yMax);
             info.AddValue("xMidPoint", _xMidPoint);
@@ -117,17 +117,17 @@ namespace CurveFitting
             // Midpoint of the X range. Example: X from 2 to 10 gives 6.
             _xMidPoint = xMin + (0.5 * (xMax - xMin));
 
-            _steepNess = 0.0;
+            _steepness = 0.0;
             // Steepness grows in steps of 0.01, for at most 1000 steps (so up to 10). It stops
             // once the curve at xMax is within 0.001 of yMax. When all Y are equal, the curve is
             // flat and the loop stops at once with steepness 0.
-            double steepNessIncrement = _yMax > _yMin ? 0.01 : -0.01;
+            double steepnessIncrement = _yMax > _yMin ? 0.01 : -0.01;
             for (int i = 0; i < 1000; i++)
             {
                 double yAtXMax = GetYValue(xMax);
                 if (Math.Abs(_yMax - yAtXMax) < 0.001)
                     break;
-                _steepNess += steepNessIncrement;
+                _steepness += steepnessIncrement;
             }
 
         }
@@ -140,7 +140,7 @@ namespace CurveFitting
         {
             // yMin + (yMax - yMin) / (1 + e^(-k(x - mid))). At x = mid this gives the halfway
             // value, e.g. 5 for yMin 0 and yMax 10.
-            return _yMin + ((_yMax - _yMin) / (1 + Math.Exp(-_steepNess * (x - _xMidPoint))));
+            return _yMin + ((_yMax - _yMin) / (1 + Math.Exp(-_steepness * (x - _xMidPoint))));
         }
 
     }
