@@ -14,10 +14,10 @@ namespace DotSpatial.Plugins.Galrivik.SelectIntersectingPolygons
         {
             IHeaderControl header = App.HeaderControl;
             // The button goes on the home tab, keyed "kHome".
-            header.Add(new SimpleActionItem("kHome", Resources.ClipPolygon_Caption, new EventHandler(ClipPolygon_Click))
+            header.Add(new SimpleActionItem("kHome", Resources.ClipPolygon_Caption, ClipPolygon_Click)
             {
-                LargeImage = (System.Drawing.Image)Resources.clip_32x32,
-                SmallImage = (System.Drawing.Image)Resources.clip_16x16,
+                LargeImage = Resources.clip_32x32,
+                SmallImage = Resources.clip_16x16,
                 GroupCaption = "Map Tool"
             });
             base.Activate();
@@ -75,15 +75,15 @@ namespace DotSpatial.Plugins.Galrivik.SelectIntersectingPolygons
             // Clearing first makes the result only the overlapping shapes, not added to an earlier
             // selection.
             polygonListLayers[0].Selection.Clear();
-            foreach (IFeature ifeature in oldFeatureSet.Features)
+            foreach (IFeature feature in oldFeatureSet.Features)
             {
                 foreach (IFeature clipFeature in clipFeatureSet.Features)
                 {
                     // A layer feature overlapping several file shapes is passed to Select once per
                     // overlap, since the inner loop does not break after a match.
-                    if (ifeature.Geometry.Intersects(clipFeature.Geometry))
+                    if (feature.Geometry.Intersects(clipFeature.Geometry))
                     {
-                        polygonListLayers[0].Select(ifeature);
+                        polygonListLayers[0].Select(feature);
                     }
                 }
             }
