@@ -30,7 +30,7 @@ namespace GalrivikTileSources
                 {
                     using (var stream = resp.GetResponseStream())
                     {
-                        var c = new WmsCapabilities(stream);
+                        new WmsCapabilities(stream);
                     }
                 }
                 return true;
@@ -57,7 +57,7 @@ namespace GalrivikTileSources
                     {
                         using (var reader = new StreamReader(stream))
                         {
-                            var xx = (Capabilities)capabilitiesParser.Deserialize(reader);
+                            capabilitiesParser.Deserialize(reader);
                             
                         }
                     }
@@ -204,7 +204,7 @@ namespace GalrivikTileSources
     {
 
         public static string Lmv_Topowebb_TELDEVEX_GetCapabilties_Url = "https://api.lantmateriet.se/open/topowebb-ccby/v1/wmts/token/{0}/?request=GetCapabilities&service=wmts";
-        public static ITileSource Create(string apiKey, string authorityCode = "EPSG:3006")
+        public static ITileSource Create(string apiKey, string authorityCode = DefaultAuthorityCode)
         {
             // The key check runs before any request, so a missing key costs no network call and
             // yields an empty source carrying a message instead of an exception.
