@@ -268,7 +268,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
         {
             // TabIndex 1 has to match TAB_INDEX_MCDA_METHOD, which setVisibleTabs uses as a
             // position in ActiveLeaf.TabPages.
-            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, mcdaModelToolStripMenuItem.Text, () => _mcdaModelEditor, false, false) { TabIndex = 1 });
+            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, mcdaModelToolStripMenuItem.Text, () => _mcdaModelEditor, false, false) { TabIndex = TAB_INDEX_MCDA_METHOD });
         }
 
         /// <summary>
@@ -299,7 +299,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
 
         private void openEvaluatedResultsTab()
         {
-            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, evaluatedResultsToolStripMenuItem.Text, () => _evaluatedResultsTab, false, false) { TabIndex = 6 });
+            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, evaluatedResultsToolStripMenuItem.Text, () => _evaluatedResultsTab, false, false) { TabIndex = TAB_INDEX_RESULTS });
         }
         #endregion
 
@@ -541,24 +541,24 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
 
         private void openPlanAlternativesTab()
         {
-            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, plansToolStripMenuItem.Text, () => _planControl, false, false) { TabIndex = 5 });
+            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, plansToolStripMenuItem.Text, () => _planControl, false, false) { TabIndex = TAB_INDEX_PLANS });
         }
 
         private void openViewStakeHolderTab()
         {
-            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, viewStakeholderEditorToolStripMenuItem.Text, () => _stakeholderEditor, false, false) { TabIndex = 3 });
+            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, viewStakeholderEditorToolStripMenuItem.Text, () => _stakeholderEditor, false, false) { TabIndex = TAB_INDEX_STAKEHOLDERS });
         }
 
         private void openCriteriaAssignmentTab()
         {
             // All display types are created in the constructor.
-            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, criteriaAssignmentToolStripMenuItem.Text, () => _criteriaAssignmentControl, false, false) { TabIndex = 4 });
+            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, criteriaAssignmentToolStripMenuItem.Text, () => _criteriaAssignmentControl, false, false) { TabIndex = TAB_INDEX_CRITERIA_ASSIGN });
         }
 
         private void openGoalEditorTab()
         {
             // All display types are created in the constructor.
-            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, goalEditorToolStripMenuItem.Text, () => _goalEditor, false, false) { TabIndex = 2 });
+            ExecuteCommand(new OpenTabPageCommand(TabbedGroups, goalEditorToolStripMenuItem.Text, () => _goalEditor, false, false) { TabIndex = TAB_INDEX_GOAL_EDITOR });
         }
 
         #endregion
