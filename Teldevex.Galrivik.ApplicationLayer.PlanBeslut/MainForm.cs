@@ -90,7 +90,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
             setUpTableMenuDictionary();
 
             // The MainFile is only listening on ProjectChanged events.
-            Service<IProjectService>.Get().ActiveProjectChanged += (e, m) =>
+            Service<IProjectService>.Get().ActiveProjectChanged += (sender, args) =>
                 {
                     // The project is read from the service after the change, so this is the newly
                     // active project or null.
@@ -452,14 +452,14 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanBeslut
         }
         private void loadStakeholderTabs()
         {
-            var project = Project.GetItem<McdaModel>();
-            if (project == null)
+            var mcdaModel = Project.GetItem<McdaModel>();
+            if (mcdaModel == null)
                 return;
 
             // The dictionary is cleared so that entries from the previous project cannot collide
             // with Add below.
             _stakeHolderTabs.Clear();
-            foreach (var stakeholder in project.Stakeholders)
+            foreach (var stakeholder in mcdaModel.Stakeholders)
             {
                 var mcdaStakeholder = stakeholder as IUndoablePropertyChanged;
                 if (mcdaStakeholder != null)
