@@ -124,10 +124,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.PlanVis.ProjectHandling
 					project.RemoveItem(old);
 
 				if (model != null)
-				{
-					var projectModel = new ProjectModel(project, model);
-					project.AddItem(projectModel);
-				}
+					project.AddItem(new ProjectModel(project, model));
 			}
 		}
 	}
