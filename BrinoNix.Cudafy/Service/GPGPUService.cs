@@ -406,7 +406,7 @@ namespace BrinoNix.Cudafy.Service
                                               for (int z = 0; z < size; z++)
                                               {
                                                   // Adjust color from range to 0..255 with clamping range to 0 and 255
-                                                  float clr = (float)((((lut3d[x, y, z, 0] - rDomainMin) / (rDomainMax - rDomainMin)) * scale + shift) * 255);
+                                                  float clr = (((lut3d[x, y, z, 0] - rDomainMin) / (rDomainMax - rDomainMin)) * scale + shift) * 255;
                                                   // Values outside the domain are clamped to 0 or 255
                                                   // rather than carried out of range.
                                                   if (clr > 255)
@@ -415,14 +415,14 @@ namespace BrinoNix.Cudafy.Service
                                                       clr = 0;
                                                   cubeLUT[x, y, z].R = clr;
 
-                                                  clr = (float)((((lut3d[x, y, z, 1] - gDomainMin) / (gDomainMax - gDomainMin)) * scale + shift) * 255);
+                                                  clr = (((lut3d[x, y, z, 1] - gDomainMin) / (gDomainMax - gDomainMin)) * scale + shift) * 255;
                                                   if (clr > 255)
                                                       clr = 255;
                                                   else if (clr < 0)
                                                       clr = 0;
                                                   cubeLUT[x, y, z].G = clr;
 
-                                                  clr = (float)((((lut3d[x, y, z, 2] - bDomainMin) / (bDomainMax - bDomainMin)) * scale + shift) * 255);
+                                                  clr = (((lut3d[x, y, z, 2] - bDomainMin) / (bDomainMax - bDomainMin)) * scale + shift) * 255;
                                                   if (clr > 255)
                                                       clr = 255;
                                                   else if (clr < 0)
