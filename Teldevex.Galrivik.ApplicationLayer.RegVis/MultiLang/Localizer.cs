@@ -39,8 +39,7 @@ namespace MultiLang
         {
             // Keys are the ID with a leading underscore, so entry 12 is looked up as "_12"; the
             // lookup follows the current thread's UI culture.
-            string resource = ResMgr.GetString('_' + StringID.ToString());
-            return resource;
+            return ResMgr.GetString('_' + StringID.ToString());
         }
     }
 }
