@@ -144,9 +144,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.RegVis
 
 		protected override void addCustomContent(WindowContent wcBottom)
 		{
-			Content c = DockingHelper.GetContent(Properties.Resources.AnalysisAreaPageName, _projectAreaControl, DockingManager);
-			Control c2 = DockingManager.AddContentWithState(c, State.DockRight);
-			c2.Width = 300; //Using the width in the designer does not seem to work
+			Content content = DockingHelper.GetContent(Properties.Resources.AnalysisAreaPageName, _projectAreaControl, DockingManager);
+			Control window = DockingManager.AddContentWithState(content, State.DockRight);
+			window.Width = 300; //Using the width in the designer does not seem to work
 		}
 
         protected override void AnalysisAreaChanged()
