@@ -453,9 +453,9 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
                     }
                     else
                     {
-                        double? d2 = getValue(o, piY, speciesGroups[i]);
-                        if (d2.HasValue)
-                            ret[y] = (ret[y] ?? 0) + (Double.IsNaN( d2.Value) ? 0 : d2.Value);
+                        double? value = getValue(o, piY, speciesGroups[i]);
+                        if (value.HasValue)
+                            ret[y] = (ret[y] ?? 0) + (Double.IsNaN( value.Value) ? 0 : value.Value);
                     }
                 }
             }
@@ -631,13 +631,13 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
             {
                 case ChartType.H28:
                     pane.BarSettings.Type = BarType.Cluster;
-                    pane.BarSettings.MinBarGap = (float)0.1;
-                    pane.BarSettings.MinClusterGap = (float)0.1;
+                    pane.BarSettings.MinBarGap = 0.1f;
+                    pane.BarSettings.MinClusterGap = 0.1f;
                     break;
                 case ChartType.S2:
                     pane.BarSettings.Type = BarType.Stack;
-                    pane.BarSettings.MinBarGap = (float)0.1;
-                    pane.BarSettings.MinClusterGap = (float)0.1;
+                    pane.BarSettings.MinBarGap = 0.1f;
+                    pane.BarSettings.MinClusterGap = 0.1f;
                     break;
             }
         }
@@ -855,7 +855,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
 
         private void itmCopySeries_Click(object sender, EventArgs e)
         {
-            CurveList curveList = (CurveList)zedGraphControl1.GraphPane.CurveList;
+            CurveList curveList = zedGraphControl1.GraphPane.CurveList;
             // The palette is indexed by curve count, so the next saved series takes the next
             // entry. The palette size therefore limits how many series can be saved.
             int curveIndex = curveList.Count;
@@ -939,15 +939,15 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
         {
             // Checks for the Excel COM registration. If it is not there, the spreadsheet menu item
             // is hidden.
-            Type Type = null;
-            try { Type = Type.GetTypeFromProgID("Excel.Application"); }
+            Type excelType = null;
+            try { excelType = Type.GetTypeFromProgID("Excel.Application"); }
             catch (NotImplementedException) { } // Mono has no COM activation.
-            if (Type == null)
+            if (excelType == null)
             {
                 //Microsoft Excel is not installed
                 openInExcelToolStripMenuItem.Visible = false;
             }
-            _excelInstalled = Type != null;
+            _excelInstalled = excelType != null;
         }
 
         private void openInExcelToolStripMenuItem_Click(object sender, EventArgs e)
