@@ -1,8 +1,7 @@
-// LocalizationHelper is used without its namespace, the table names the domain layer's Forest namespace
-// by its last part, and the diagram selection calls a tab group a Group.
+// LocalizationHelper is used without its namespace, and the table names the domain layer's Forest
+// namespace by its last part.
 global using MultiLang;
 global using Forest = Teldevex.Galrivik.DomainLayer.Forest;
-global using Group = Crownwood.DotNetMagic.Controls.TabGroupBase;
 
 // Namespaces that the commands and the diagram import but use nothing of.
 namespace Teldevex.Galrivik.BaseLayer.Localizations { }

@@ -50,7 +50,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Diagram
 
         private void addDiagramPages(List<Teldevex.Galrivik.DomainLayer.Diagram.IDiagram> diagrams)
         {
-            Group g = _tabbedGroups.RootSequence[0];
+            TabGroupBase g = _tabbedGroups.RootSequence[0];
 
             //Add Diagram pages
             foreach (IDiagram item in diagrams)
