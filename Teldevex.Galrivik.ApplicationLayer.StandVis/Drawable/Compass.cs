@@ -71,7 +71,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Drawable
                 // origin.
                 _world = Matrix.RotationZ(_rotation) *
                          Matrix.Scaling(new Vector3(_size, _size, 1)) *
-                          Matrix.Translation(0.049999997f, 0.049999997f, _zPosition);
+                          Matrix.Translation(_size / 2 + _margin, _size / 2 + _margin, _zPosition);
             }
 
             public void SetRotation(float rotation)

@@ -93,11 +93,11 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Drawable
             // tree is drawn 2 m wide.
             if (visualTree.Height < 7)
             {
-                _properties.Size = new Vector2((float)visualTree.Height * 0.333f, (float)visualTree.Height);
+                _properties.Size = new Vector2(visualTree.Height * 0.333f, visualTree.Height);
             }
             else
             {
-                _properties.Size = new Vector2((float)visualTree.CrownDiameter, (float)visualTree.Height);
+                _properties.Size = new Vector2(visualTree.CrownDiameter, visualTree.Height);
             }
 
             // The billboard's full width is used as the cylinder radius, so the bounds are twice
