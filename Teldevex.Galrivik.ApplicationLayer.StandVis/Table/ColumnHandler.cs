@@ -44,7 +44,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 			string type = store.GetString("ColumnType" + colNo.ToString(), "");
 			string property = store.GetString("ColumnProperty" + colNo.ToString(), "");
 			string species = store.GetString("ColumnSpecies" + colNo.ToString(), "");
-            string strTre = store.GetString("ColumnResultType" + colNo.ToString(), "");
+            string resultTypeString = store.GetString("ColumnResultType" + colNo.ToString(), "");
 
             // Any entry that is missing or no longer resolves yields null, and the caller skips
             // that column.
@@ -72,13 +72,13 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 			if (!p.PropertyType.Equals(typeof(SpeciesCollection)) && sp != null) sp = null;
 
             // A missing or unknown result type falls back to TREATMENT.
-            TreatmentUnitResultType tUnitType = TreatmentUnitResultType.TREATMENT;
-            if (Enum.IsDefined(typeof(TreatmentUnitResultType), strTre))
+            TreatmentUnitResultType resultType = TreatmentUnitResultType.TREATMENT;
+            if (Enum.IsDefined(typeof(TreatmentUnitResultType), resultTypeString))
             {
-                tUnitType = (TreatmentUnitResultType)Enum.Parse(typeof(TreatmentUnitResultType), strTre, true);
+                resultType = (TreatmentUnitResultType)Enum.Parse(typeof(TreatmentUnitResultType), resultTypeString, true);
             }
 
-            return new ColumnHandler(p, sp, tUnitType);
+            return new ColumnHandler(p, sp, resultType);
 		}
 
         public ColumnHandler(PropertyInfo property, SpeciesGroupCode? species, TreatmentUnitResultType treatmentUnitResultType)
@@ -95,10 +95,10 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 			_name += getSuffixForName();
             // Uses the declaring type's attribute description if it is non-empty, otherwise the
             // type name.
-            TreatmentUnitResultAttribute tuType = (TreatmentUnitResultAttribute)Attribute.GetCustomAttribute(_property.DeclaringType, typeof(TreatmentUnitResultAttribute));
-            if (tuType != null && tuType.Description.Length > 0)
+            TreatmentUnitResultAttribute resultAttribute = (TreatmentUnitResultAttribute)Attribute.GetCustomAttribute(_property.DeclaringType, typeof(TreatmentUnitResultAttribute));
+            if (resultAttribute != null && resultAttribute.Description.Length > 0)
             {
-                _resultTypeName = tuType.Description; 
+                _resultTypeName = resultAttribute.Description; 
             }
             else
             {
@@ -108,10 +108,10 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
 
 		private string getDisplayNameForName(PropertyInfo property)
 		{
-			System.ComponentModel.DisplayNameAttribute handle  =
+			System.ComponentModel.DisplayNameAttribute displayNameAttribute =
 				(System.ComponentModel.DisplayNameAttribute)System.ComponentModel.DisplayNameAttribute.GetCustomAttribute(_property, typeof(System.ComponentModel.DisplayNameAttribute));
-			if (handle == null) return property.Name;
-			return handle.DisplayName;
+			if (displayNameAttribute == null) return property.Name;
+			return displayNameAttribute.DisplayName;
 		}
 
 		public PropertyInfo Property { get { return _property; } }

@@ -261,14 +261,14 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
                             {
                                 if (attr.TreatmentResult)
                                 {
-                                    object[] treatMents = result.Treatment(prop.Property.DeclaringType);
+                                    object[] treatments = result.Treatment(prop.Property.DeclaringType);
 
                                     // The treatment array can be padded at the end with nulls, so
                                     // counting stops at the first null.
                                     int numTreatments = 0;
-                                    for (int j = 0; j < treatMents.Length; j++)
+                                    for (int j = 0; j < treatments.Length; j++)
                                     {
-                                        if (treatMents[j] == null)
+                                        if (treatments[j] == null)
                                             break;
                                         numTreatments++;
                                     }
@@ -276,7 +276,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
                                 }
                                 else
                                 {
-                                    numRows = ((object[])result.Before(prop.Property.DeclaringType)).Length;
+                                    numRows = result.Before(prop.Property.DeclaringType).Length;
                                 }
                             }
                         }
@@ -426,7 +426,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.Table
                     dataGridView1.Rows[rowCounter].Cells[0].Value = column.ResultTypeName;
                     if (rows == 1)
                         dataGridView1.Rows[rowCounter].Cells[1].Value = column.Name;
-                    dataGridView1.Rows[rowCounter].Cells[2].Value = (unitAttribute == null) ? "" : (string)unitAttribute.Description;
+                    dataGridView1.Rows[rowCounter].Cells[2].Value = (unitAttribute == null) ? "" : unitAttribute.Description;
                 }
             }
 
