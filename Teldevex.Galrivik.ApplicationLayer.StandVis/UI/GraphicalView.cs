@@ -167,8 +167,8 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.UI {
     private void TreatmentUnitReplacedHandler(object sender, EventArgs e)
     {
       if (_visualForestManager.HasTreatmentUnit) {
-        var pfb = _visualForestManager.CurrentPolygonBoundary();
-        var envelope = pfb.Geometry.EnvelopeInternal;
+        var boundary = _visualForestManager.CurrentPolygonBoundary();
+        var envelope = boundary.Geometry.EnvelopeInternal;
 
         // The envelope's map Y becomes the scene Z axis. The ±100 vertical bounds are passed to
         // the height map and terrain with these corners.
@@ -203,7 +203,7 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.UI {
         return;
       }
 
-      foreach (var dict in e.Changes) {
+      foreach (var change in e.Changes) {
 
         //Add with VisualTree as key
         //Find out what event each VisualTree is associated with 
@@ -213,40 +213,40 @@ namespace Teldevex.Galrivik.ApplicationLayer.StandVis.UI {
         // Propertychange, so the existing drawable is refreshed instead of rebuilt. DiedNaturally
         // then RemovedDead becomes RemovedDead. A pending Propertychange is replaced by whatever
         // comes next.
-        if (_visualForestChanges.TryGetValue(dict.Key, out existingEvent))
+        if (_visualForestChanges.TryGetValue(change.Key, out existingEvent))
           switch (existingEvent) {
             case VisualTreeEventArgs.EventType.Added:
             case VisualTreeEventArgs.EventType.AddedDead:
-              if (dict.Value == VisualTreeEventArgs.EventType.Removed ||
-                  dict.Value == VisualTreeEventArgs.EventType.RemovedDead)
-                _visualForestChanges.Remove(dict.Key);
-              else if (dict.Value == VisualTreeEventArgs.EventType.DiedNaturally)
-                _visualForestChanges[dict.Key] = VisualTreeEventArgs.EventType.DiedNaturally;
+              if (change.Value == VisualTreeEventArgs.EventType.Removed ||
+                  change.Value == VisualTreeEventArgs.EventType.RemovedDead)
+                _visualForestChanges.Remove(change.Key);
+              else if (change.Value == VisualTreeEventArgs.EventType.DiedNaturally)
+                _visualForestChanges[change.Key] = VisualTreeEventArgs.EventType.DiedNaturally;
 
               break;
             case VisualTreeEventArgs.EventType.Removed:
-              if (dict.Value == VisualTreeEventArgs.EventType.Added ||
-                  dict.Value == VisualTreeEventArgs.EventType.AddedDead)
-                _visualForestChanges[dict.Key] = VisualTreeEventArgs.EventType.Propertychange;
+              if (change.Value == VisualTreeEventArgs.EventType.Added ||
+                  change.Value == VisualTreeEventArgs.EventType.AddedDead)
+                _visualForestChanges[change.Key] = VisualTreeEventArgs.EventType.Propertychange;
 
               break;
             case VisualTreeEventArgs.EventType.RemovedDead:
-              if (dict.Value == VisualTreeEventArgs.EventType.Added ||
-                  dict.Value == VisualTreeEventArgs.EventType.AddedDead)
-                _visualForestChanges[dict.Key] = VisualTreeEventArgs.EventType.Propertychange;
+              if (change.Value == VisualTreeEventArgs.EventType.Added ||
+                  change.Value == VisualTreeEventArgs.EventType.AddedDead)
+                _visualForestChanges[change.Key] = VisualTreeEventArgs.EventType.Propertychange;
 
               break;
             case VisualTreeEventArgs.EventType.Propertychange:
-              _visualForestChanges[dict.Key] = dict.Value;
+              _visualForestChanges[change.Key] = change.Value;
               break;
             case VisualTreeEventArgs.EventType.DiedNaturally:
-              if (dict.Value == VisualTreeEventArgs.EventType.RemovedDead)
-                _visualForestChanges[dict.Key] = VisualTreeEventArgs.EventType.RemovedDead;
+              if (change.Value == VisualTreeEventArgs.EventType.RemovedDead)
+                _visualForestChanges[change.Key] = VisualTreeEventArgs.EventType.RemovedDead;
 
               break;
           }
         else
-          _visualForestChanges[dict.Key] = dict.Value;
+          _visualForestChanges[change.Key] = change.Value;
       }
     }
 
