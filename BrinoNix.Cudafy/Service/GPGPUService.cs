@@ -393,10 +393,6 @@ namespace BrinoNix.Cudafy.Service
 
             // Change LUT data from float[,,,] to CUDALUT with [,,,] but using RGBFloat :)
             RGBFloat[, ,] cubeLUT = new RGBFloat[size, size, size];
-            // Scale and shift keep each channel on the whole byte range, e.g. a domain's minimum
-            // becomes 0 and its maximum 255 whatever the size.
-            float scale = 1;
-            float shift = 0;
             // Each x slice writes only its own cells, so the slices can run in parallel without
             // locking.
             Parallel.For(0, size, delegate(int x)
@@ -406,7 +402,7 @@ namespace BrinoNix.Cudafy.Service
                                               for (int z = 0; z < size; z++)
                                               {
                                                   // Adjust color from range to 0..255 with clamping range to 0 and 255
-                                                  float clr = (((lut3d[x, y, z, 0] - rDomainMin) / (rDomainMax - rDomainMin)) * scale + shift) * 255;
+                                                  float clr = ((lut3d[x, y, z, 0] - rDomainMin) / (rDomainMax - rDomainMin)) * 255;
                                                   // Values outside the domain are clamped to 0 or 255
                                                   // rather than carried out of range.
                                                   if (clr > 255)
@@ -415,14 +411,14 @@ namespace BrinoNix.Cudafy.Service
                                                       clr = 0;
                                                   cubeLUT[x, y, z].R = clr;
 
-                                                  clr = (((lut3d[x, y, z, 1] - gDomainMin) / (gDomainMax - gDomainMin)) * scale + shift) * 255;
+                                                  clr = ((lut3d[x, y, z, 1] - gDomainMin) / (gDomainMax - gDomainMin)) * 255;
                                                   if (clr > 255)
                                                       clr = 255;
                                                   else if (clr < 0)
                                                       clr = 0;
                                                   cubeLUT[x, y, z].G = clr;
 
-                                                  clr = (((lut3d[x, y, z, 2] - bDomainMin) / (bDomainMax - bDomainMin)) * scale + shift) * 255;
+                                                  clr = ((lut3d[x, y, z, 2] - bDomainMin) / (bDomainMax - bDomainMin)) * 255;
                                                   if (clr > 255)
                                                       clr = 255;
                                                   else if (clr < 0)
